@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace SynchronizatorECommerce2Ksiegowy
+{
+    public static class Helpers
+    {
+        /// <summary>
+        /// Makes a number written with either ',' or '.' as its decimal mark readable in the
+        /// current culture.
+        /// </summary>
+        public static string ParserPrzecinekKropka(string liczba)
+        {
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            return liczba.Trim().Replace(",", separator).Replace(".", separator);
+        }
+
+        /// <summary>
+        /// Deletes from the profile folder the packages (towary*.csv) of sends older than a week.
+        /// </summary>
+        public static void SkasujStarePliki()
+        {
+            foreach (string plik in Directory.GetFiles(Konfiguracja.KatalogWybranegoProfilu, "towary*.csv"))
+                if (File.GetLastWriteTime(plik) < DateTime.Now.AddDays(-7))
+                    File.Delete(plik);
+        }
+
+        /// <summary>
+        /// Uploads a package to the shop's FTP address for a small (or large) package, then calls
+        /// the shop's import address over HTTP, where it has one.
+        /// </summary>
+        public static void WyślijPlikXMLNaSklepIZaimportujGo(string nazwaPliku, bool malaPaczka)
+        {
+            ISklep sklep = Program.ProviderSklepowy;
+            Log.Tip("Wysyłanie pliku " + nazwaPliku + " na serwer sklepu", true);
+            FTP.UploadFTP(nazwaPliku, malaPaczka ? sklep.AdresFTPWrzuceniaMalejPaczki() : sklep.AdresFTPWrzuceniaDuzejPaczki(), false);
+            string adres = malaPaczka ? sklep.AdresWywolaniaMalejPaczki() : sklep.AdresWywolaniaDuzejPaczki();
+            if (!string.IsNullOrEmpty(adres))
+            {
+                Log.Tip("Wywołanie importu na sklepie: " + adres, true);
+                Wywolania.PobierzXMLZeStrony(adres);
+            }
+            Log.Tip("Plik wysłany.", true);
+        }
+
+        /// <summary>Writes the full product file (towary.xml) from the given products.</summary>
+        public static void ZapiszTowary(List<Towar> towary, string nazwaPliku)
+        {
+            using (StreamWriter plik = new StreamWriter(nazwaPliku))
+            {
+                plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<produkty>");
+                foreach (Towar a in towary)
+                    plik.WriteLine(string.Format(@"    <produkt>
+        <id>{0}</id>
+        <indeks><![CDATA[{1}]]></indeks>
+        <nazwa><![CDATA[{2}]]></nazwa>
+        <kategoria><![CDATA[{3}]]></kategoria>
+        <ilosc>{4}</ilosc>
+        <cena_netto>{5}</cena_netto>
+        <cena_brutto>{6}</cena_brutto>
+        {20}
+        <stawka_vat>{7}</stawka_vat>
+        <opis><![CDATA[{8}]]></opis>
+        {19}
+        <waga>{9}</waga>
+        <jednostka>{10}</jednostka>
+        <rodzina><![CDATA[{11}]]></rodzina>
+        <producent>
+            <id><![CDATA[{17}]]></id>
+            <nazwa><![CDATA[{12}]]></nazwa>
+            <link_www><![CDATA[{13}]]></link_www>
+            <indeks_prod>{14}</indeks_prod>
+        </producent>
+        <pola_wlasne>{15}
+        </pola_wlasne>
+        <kod_kreskowy>{16}</kod_kreskowy>
+        <zdjecia>{18}</zdjecia>
+        <zdjeciaHttp>{21}</zdjeciaHttp>
+        <provider>{22}</provider>
+    </produkt>", a.ID, a.Symbol, a.NazwaTowaru, a.NazwaGrupy, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.StawkaVAT.ToString("F2"),
+                        a.Opis, a.Masa != null ? a.Masa.ToString() : "", a.JednostkaMiary, a.Rodzina, a.ProducentNazwa ?? "", a.ProducentWWW ?? "", a.ProducentID != null ? a.ProducentID.ToString() : "",
+                        a.PolaWłasneXML(), a.PodstawowyKodKreskowy, a.ProducentID != null ? a.ProducentID.ToString() : "", a.ZdjeciaXML(), a.DodatkowyOpisXML(), CenaPromocyjnaXML(a),
+                        a.HttpZdjęcia != null ? a.ZdjeciaHttpXML() : "", a.Provider ?? Konfiguracja.Prowajder));
+                plik.WriteLine("</produkty>");
+            }
+        }
+
+        /// <summary>Writes the small product file (towaryMaly.xml): stock, prices and names.</summary>
+        public static void ZapiszTowaryMaly(List<Towar> towary, string nazwaPliku)
+        {
+            using (StreamWriter plik = new StreamWriter(nazwaPliku))
+            {
+                plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<produkty>");
+                foreach (Towar a in towary)
+                    plik.WriteLine(string.Format("\t<produkt>\n\t\t<id>{0}</id>\n\t\t<indeks><![CDATA[{1}]]></indeks>\n\t\t<ilosc>{2}</ilosc>\n\t\t<cena_netto>{3}</cena_netto>\n\t\t<cena_brutto>{4}</cena_brutto>\n\t\t{6}\n\t\t<nazwa><![CDATA[{5}]]></nazwa>\n\t<provider>{7}</provider>\n\t{8}</produkt>",
+                        a.ID, a.Symbol, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.NazwaTowaru, a.DodatkowyOpisXML(), a.Provider ?? Konfiguracja.Prowajder, CenaPromocyjnaXML(a)));
+                plik.WriteLine("</produkty>");
+            }
+        }
+
+        /// <summary>The promotional prices, where the product has them.</summary>
+        private static string CenaPromocyjnaXML(Towar a)
+        {
+            if (a.CenaPromocyjnaBrutto <= 0) return "";
+            return string.Format("<cena2_netto>{0}</cena2_netto><cena2_brutto>{1}</cena2_brutto>", a.CenaPromocyjnaNetto.ToString("F2"), a.CenaPromocyjnaBrutto.ToString("F2"));
+        }
+
+        /// <summary>The products of the profile's full product file.</summary>
+        public static List<Towar> ListaTowarowXML()
+        {
+            return ListaTowarowXML(File.ReadAllText(Konfiguracja.KatalogWybranegoProfilu + "towary.xml"));
+        }
+
+        /// <summary>The products of the profile's small product file.</summary>
+        public static List<Towar> ListaTowarowMałyXML()
+        {
+            return ListaTowarowXML(File.ReadAllText(Konfiguracja.KatalogWybranegoProfilu + "towaryMaly.xml"));
+        }
+
+        /// <summary>Reads products from the text of a full or small product file.</summary>
+        public static List<Towar> ListaTowarowXML(string xml)
+        {
+            var lista = new List<Towar>();
+            foreach (XElement p in XElement.Parse(xml).Elements("produkt"))
+            {
+                XElement producent = p.Element("producent");
+                lista.Add(new Towar
+                {
+                    ID = (int)Liczba(Tekst(p, "id")),
+                    Symbol = Tekst(p, "indeks"),
+                    NazwaTowaru = Tekst(p, "nazwa"),
+                    NazwaGrupy = Tekst(p, "kategoria"),
+                    StanDostepnyTowaru = Liczba(Tekst(p, "ilosc")),
+                    CenaNetto = Liczba(Tekst(p, "cena_netto")),
+                    CenaBrutto = Liczba(Tekst(p, "cena_brutto")),
+                    CenaPromocyjnaNetto = Liczba(Tekst(p, "cena2_netto")),
+                    CenaPromocyjnaBrutto = Liczba(Tekst(p, "cena2_brutto")),
+                    StawkaVAT = Liczba(Tekst(p, "stawka_vat")),
+                    Opis = Tekst(p, "opis"),
+                    Masa = Tekst(p, "waga") == "" ? (decimal?)null : Liczba(Tekst(p, "waga")),
+                    JednostkaMiary = Tekst(p, "jednostka"),
+                    Rodzina = Tekst(p, "rodzina"),
+                    ProducentID = producent == null || Tekst(producent, "id") == "" ? (int?)null : (int)Liczba(Tekst(producent, "id")),
+                    ProducentNazwa = producent == null ? "" : Tekst(producent, "nazwa"),
+                    ProducentWWW = producent == null ? "" : Tekst(producent, "link_www"),
+                    PodstawowyKodKreskowy = Tekst(p, "kod_kreskowy"),
+                    Provider = Tekst(p, "provider"),
+                    PolaWlasne = p.Elements("pola_wlasne").Elements("pole").Select(a => new KeyValuePair<string, string>(Tekst(a, "nazwa"), Tekst(a, "wartosc"))).ToList(),
+                    DodatkoweOpisy = p.Elements("dodatkowy_opis").ToDictionary(a => (string)a.Attribute("nazwa"), a => a.Value),
+                    Zdjęcia = p.Elements("zdjecia").Elements("zdjecie").Select(a => a.Value.Trim()).ToList(),
+                    HttpZdjęcia = p.Elements("zdjeciaHttp").Elements("zdjecie").ToDictionary(a => (string)a.Attribute("nazwa"), a => a.Value.Trim()),
+                });
+            }
+            return lista;
+        }
+
+        private static string Tekst(XElement element, string nazwa)
+        {
+            XElement e = element.Element(nazwa);
+            return e == null ? "" : e.Value.Trim();
+        }
+
+        private static decimal Liczba(string tekst)
+        {
+            return tekst == "" ? 0 : decimal.Parse(ParserPrzecinekKropka(tekst), NumberStyles.Any, CultureInfo.CurrentCulture);
+        }
+    }
+}
