@@ -45,7 +45,7 @@ namespace Tests
         {
             Assert.False(string.IsNullOrEmpty(Profil.KatalogFtp), "tests/run starts the FTP server and sets FTP_KATALOG");
             Directory.CreateDirectory(Path.Combine(Profil.KatalogFtp, "csv"));
-            string profil = Profil.Nowy("<Sklep>CSV</Sklep><CSV_SerwerFTP>ftp://127.0.0.1:2121/</CSV_SerwerFTP><CSV_KatalogNaSklepie>csv/</CSV_KatalogNaSklepie>"
+            string profil = Profil.Nowy("<Sklep>CSV</Sklep><CSV_SerwerFTP>" + Profil.AdresFtp + "</CSV_SerwerFTP><CSV_KatalogNaSklepie>csv/</CSV_KatalogNaSklepie>"
                 + "<CSV_FTPLogin>sklep</CSV_FTPLogin><CSV_FTPHaslo>haslo</CSV_FTPHaslo>");
             Helpers.ZapiszTowary(Towary(), profil + "towary.xml");
             ISklep sklep = Program.ProviderSklepowy;

@@ -21,6 +21,12 @@ namespace Tests
             return Konfiguracja.KatalogWybranegoProfilu;
         }
 
+        /// <summary>Address of the FTP server that tests/run starts.</summary>
+        public static string AdresFtp
+        {
+            get { return "ftp://127.0.0.1:" + System.Environment.GetEnvironmentVariable("FTP_PORT") + "/"; }
+        }
+
         /// <summary>The folder the FTP server of tests/run serves, where it runs.</summary>
         public static string KatalogFtp
         {
