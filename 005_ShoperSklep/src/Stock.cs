@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using System.Windows.Forms;
 using System.Globalization;
-using SolEx.Sync.Common.Parameters;
-using SolEx.Sync.Web.SharedClasses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
