@@ -29,7 +29,8 @@ namespace ShoperSklep
         {
             if (słownik.ContainsKey("pres_id")) pres_id = Convert.ToInt32(słownik["pres_id"]);
             if (słownik.ContainsKey("name")) name = słownik["name"].ToString();
-            if (słownik.ContainsKey("pres_id")) pres_id = Convert.ToInt32(słownik["pres_id"]);
+            if (słownik.ContainsKey("lang_id")) lang_id = Convert.ToInt32(słownik["lang_id"]);
+            if (słownik.ContainsKey("active")) active = Convert.ToInt32(słownik["active"]);
             // A "categories" value that is not an object array leaves an empty list rather than
             // null; a missing key leaves categories null with this constructor.
             if (słownik.ContainsKey("categories")) 
@@ -89,6 +90,7 @@ namespace ShoperSklep
             if (słownik.ContainsKey("options"))
             {
                 var options = słownik["options"];                                
+                this.options = new List<object>(options as object[] ?? new object[0]);
             }
         }
     }
