@@ -168,5 +168,50 @@ namespace SynchronizatorECommerce2Ksiegowy
         {
             return tekst == "" ? 0 : decimal.Parse(ParserPrzecinekKropka(tekst), NumberStyles.Any, CultureInfo.CurrentCulture);
         }
+
+        /// <summary>The MD5 of the text's UTF-8 bytes, as lower-case hex.</summary>
+        public static string GenerujMD5(string tekst)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                return string.Concat(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(tekst ?? "")).Select(b => b.ToString("x2")));
+        }
+
+        /// <summary>
+        /// The product's pictures from the provider's picture folder (files named as the code, or
+        /// the code and the delimiter, e.g. "AB_12_1.jpg" for "AB/12"): each one the shop's list
+        /// lacks is sent to the shop's file address, where it has one. Gives a &lt;zdjecie&gt; per
+        /// picture.
+        /// </summary>
+        public static string EksportPlikowDlaTowaru(string kod, List<string> zdjeciaNaSerwerze)
+        {
+            string wynik = "";
+            foreach (string plik in PlikiTowaru(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami, kod))
+            {
+                string nazwa = Path.GetFileName(plik);
+                string adres = Program.ProviderSklepowy.AdresFTPWrzuceniaPlikow();
+                if (!string.IsNullOrEmpty(adres) && (zdjeciaNaSerwerze == null || !zdjeciaNaSerwerze.Contains(nazwa)))
+                    FTP.UploadFTP(plik, adres + nazwa, false);
+                wynik += string.Format("\n\t<zdjecie><![CDATA[{0}]]></zdjecie>", nazwa);
+            }
+            return wynik;
+        }
+
+        /// <summary>The text of the product's description files (.txt, .htm, .html) in the provider's files folder.</summary>
+        public static string EksportOpisówZPlikowDlaTowaru(string kod)
+        {
+            var opisy = PlikiTowaru(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami, kod)
+                .Where(p => new[] { ".txt", ".htm", ".html" }.Contains(Path.GetExtension(p).ToLowerInvariant()));
+            return string.Join(Environment.NewLine, opisy.Select(p => File.ReadAllText(p)));
+        }
+
+        private static IEnumerable<string> PlikiTowaru(string katalog, string kod)
+        {
+            if (string.IsNullOrEmpty(katalog) || !Directory.Exists(katalog))
+                return new string[0];
+            string del = Konfiguracja.DelimiterWNazwachZdjec ?? "_";
+            string nazwa = new[] { "/", "\\", ":", "*", "?", "|", "<", ">" }.Aggregate(kod, (n, znak) => n.Replace(znak, del));
+            return Directory.GetFiles(katalog).OrderBy(p => p)
+                .Where(p => Path.GetFileNameWithoutExtension(p) == nazwa || Path.GetFileName(p).StartsWith(nazwa + del));
+        }
     }
 }
