@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using IOP_KASBOLib;
 using System.IO;
 using System.Data;
 using System.Windows.Forms;
@@ -171,7 +170,7 @@ namespace OptimaProvider
             var ceny = Konfiguracja.NazwaCenyDoEksportuNaSklep;
             // Only the first selected warehouse is used for stock, and an empty selection stops
             // the export with a message.
-            if (Konfiguracja.SymbolNazwaMagazynuSystemuKsiegowego.Length == 0)
+            if (Konfiguracja.SymbolNazwaMagazynuSystemuKsiegowego.Count == 0)
             {
                 throw new Exception("Nie wybrano magazynu, z którego należy pobrać towary. Proszę wybrać magazyn i spróbować ponownie.");
             }
