@@ -168,5 +168,45 @@ namespace SynchronizatorECommerce2Ksiegowy
         {
             return tekst == "" ? 0 : decimal.Parse(ParserPrzecinekKropka(tekst), NumberStyles.Any, CultureInfo.CurrentCulture);
         }
+
+        private static string katalogListyPlikow;
+        private static DateTime zmianaListyPlikow;
+        private static List<string> listaPlikow = new List<string>();
+
+        /// <summary>
+        /// The files of the provider's photo folder (setting SciezkaNaDyskuDoKataloguZeZdjeciami)
+        /// and its subfolders, read again when the folder changes; empty when it is not set or missing.
+        /// </summary>
+        public static List<string> ListaPlikow
+        {
+            get
+            {
+                string katalog = Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami;
+                if (string.IsNullOrEmpty(katalog) || !Directory.Exists(katalog))
+                    return new List<string>();
+                if (katalog != katalogListyPlikow || Directory.GetLastWriteTime(katalog) != zmianaListyPlikow)
+                {
+                    katalogListyPlikow = katalog;
+                    zmianaListyPlikow = Directory.GetLastWriteTime(katalog);
+                    listaPlikow = Directory.GetFiles(katalog, "*", SearchOption.AllDirectories).ToList();
+                }
+                return listaPlikow;
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides the controls inside rodzic as kontrolka is shown or hidden; a settings
+        /// combo with BlockVisibility set keeps its own visibility.
+        /// </summary>
+        public static void ZmienWidzialnoscKontrolek(System.Windows.Forms.Control kontrolka, System.Windows.Forms.Control rodzic)
+        {
+            foreach (System.Windows.Forms.Control dziecko in rodzic.Controls)
+            {
+                if ((dziecko is Solex.CustomComboBox && ((Solex.CustomComboBox)dziecko).BlockVisibility)
+                    || (dziecko is Solex.CustomCheckBoxComboBox && ((Solex.CustomCheckBoxComboBox)dziecko).BlockVisibility))
+                    continue;
+                dziecko.Visible = kontrolka.Visible;
+            }
+        }
     }
 }
