@@ -517,8 +517,6 @@ namespace iStoreSklep
             product.Netto = (float)towar.CenaNetto;
             // Marked as new only when the custom field "Nowość" equals "Tak" exactly.
             product.New = towar.PolaWlasne.Where(a => a.Key == "Nowość" && a.Value == "Tak").ToList().Count > 0;
-            //producent
-            product.Producer = producer;
             product.Symbol = towar.Symbol;
             product.Tax = tax;
             product.Unit = unit;
@@ -601,8 +599,6 @@ namespace iStoreSklep
             product.Names = NameList.ToArray();
             product.Netto = (float)towar.CenaNetto;
             product.New = towar.PolaWlasne.Where(a => a.Key == "Nowość" && a.Value == "Tak").ToList().Count > 0;
-            //producent
-            product.Producer = producer;
             product.Symbol = towar.Symbol;
             product.Tax = tax;
             product.Unit = unit;
