@@ -591,9 +591,9 @@ namespace iStoreSklep
             var language = languages.FirstOrDefault(a => a.Name == "polski");
             int ostatniId = Konfiguracja.OstatnieZaimportowaneZamowienie;
             string symbolJęzyka = language != null ? language.Symbol : languages.First().Symbol;
-            // Asks for orders starting one below the last imported id. With 0 stored it starts at
-            // 0. For example, a stored 120 requests orders from 119.
-            var orders = iStoreLib.getOrdersFrom(ostatniId == 0 ? 0 : ostatniId - 1);
+            // Asks for the orders after the last imported id. With 0 stored it lists the whole
+            // date range of getOrders.
+            var orders = iStoreLib.getOrdersFrom(ostatniId);
             string result = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n";
             result += "<zamowienia>";
             foreach (var order in orders)
