@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Web;
 using System.Xml.Linq;
 
 namespace SynchronizatorECommerce2Ksiegowy
@@ -167,6 +170,36 @@ namespace SynchronizatorECommerce2Ksiegowy
         private static decimal Liczba(string tekst)
         {
             return tekst == "" ? 0 : decimal.Parse(ParserPrzecinekKropka(tekst), NumberStyles.Any, CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>
+        /// The address with "http://" in front where it names no scheme, ending with '/' when
+        /// ukosnikNaKoncu is set and without it otherwise.
+        /// </summary>
+        public static string PoprawAdresLinka(string adres, bool ukosnikNaKoncu)
+        {
+            adres = adres.Trim();
+            if (!adres.Contains("://")) adres = "http://" + adres;
+            return adres.TrimEnd('/') + (ukosnikNaKoncu ? "/" : "");
+        }
+
+        /// <summary>
+        /// Downloads the file at the address into the folder (made where missing), under the last
+        /// part of the address's path, and returns that file name.
+        /// </summary>
+        public static string PobierzIZapiszPlikZSerwera(string adres, string katalog)
+        {
+            string nazwa = Path.GetFileName(Uri.UnescapeDataString(new Uri(adres).AbsolutePath));
+            Directory.CreateDirectory(katalog);
+            using (WebClient klient = new WebClient())
+                klient.DownloadFile(adres, katalog + nazwa);
+            return nazwa;
+        }
+
+        /// <summary>The text without its HTML tags and comments, with the HTML entities decoded.</summary>
+        public static string WyczyscTekstZeSmieciHTML(string tekst)
+        {
+            return HttpUtility.HtmlDecode(Regex.Replace(tekst, "<!--.*?-->|<[^>]*>", "", RegexOptions.Singleline)).Trim();
         }
     }
 }
