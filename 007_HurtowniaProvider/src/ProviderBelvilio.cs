@@ -6,7 +6,6 @@ using SynchronizatorECommerce2Ksiegowy;
 using System.Xml.Linq;
 using System.IO.Compression;
 using SynchronizatorECommerce2Ksiegowy.ModelDanych;
-using HurtowniaProvider.Classes;
 using HurtowniaProvider.Model;
 
 namespace HurtowniaProvider
