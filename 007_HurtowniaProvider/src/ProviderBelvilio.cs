@@ -401,14 +401,11 @@ namespace HurtowniaProvider
             foreach (XElement item in produkty)
             {
                 Towar towar = new Towar();
-                // The mini export takes its index from kod, while the full export uses nr_kat. The
-                // two files identify the same product by different fields.
-                towar.Symbol = item.Element("kod").Value;
+                towar.Symbol = item.Element("nr_kat").Value.Trim();
                 
                 towar.StanDostepnyTowaru = Convert.ToDecimal(
                     Helpers.ParserPrzecinekKropka(item.Element("na_stanie").Value));
-                // CenaNetto is never read from the feed in this method, so it still holds the
-                // Towar default when the gross price is computed from it here.
+                towar.CenaNetto = Convert.ToDecimal(Helpers.ParserPrzecinekKropka(item.Element("cena").Value));
                 towar.CenaBrutto = Decimal.Round(towar.CenaNetto * 1.22m, 2);
                 
                 towar.ID = ID++;
@@ -418,10 +415,8 @@ namespace HurtowniaProvider
                 // Przypisanie kategorii
                 bool szukajNajwyższejCenyPrzyWieluKategoriach = Konfiguracja.SzukajNajwyższejCenyPrzyWieluKategoriach;
                 towar.NazwaGrupy = "";
-                // Categories here come from the kategorie element, whereas the full export reads
-                // kategoria. First() throws when the product has neither.
-                string[] linieKategorii = item.Descendants("kategorie").First().Value.Split(';');
-                string producent = item.Element("producent").Value;
+                string[] linieKategorii = item.Descendants("kategoria").First().Value.Split(';');
+                string producent = towar.ProducentNazwa;
                 towar.ProducentNazwa = producent;
 
                 // Pominięcie towaru jeżeli jest na liście producentów do pominięcia
@@ -432,10 +427,7 @@ namespace HurtowniaProvider
                 }
 
                 decimal cenaBrutto = towar.CenaBrutto;
-                // cenaNetto is taken from CenaBrutto. Below, the value named nowaCenaBrutto is
-                // computed from cenaNetto and nowaCenaNetto from cenaBrutto. Both start from the
-                // same value, so a change to either line changes both results.
-                decimal cenaNetto = towar.CenaBrutto;
+                decimal cenaNetto = towar.CenaNetto;
 
                 foreach (string kategoria in linieKategorii)
                 {
@@ -466,9 +458,9 @@ namespace HurtowniaProvider
                         towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) ? kategoriaReversed : KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) +
                             ";";
                         decimal nowaCenaBrutto = KategorieModel.
-                            ObliczNowąCenę(kategoriaReversed, producent, cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
-                        decimal nowaCenaNetto = KategorieModel.
                             ObliczNowąCenę(kategoriaReversed, producent, cenaBrutto, cenaBrutto, cenaBrutto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
+                        decimal nowaCenaNetto = KategorieModel.
+                            ObliczNowąCenę(kategoriaReversed, producent, cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
                         
                         if (szukajNajwyższejCenyPrzyWieluKategoriach)
                         {

@@ -66,12 +66,11 @@ namespace HurtowniaProvider
                     if (KategorieModel.ListaKategorii.ContainsKey(nazwakategorii))
                     {
                         towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[nazwakategorii].KategoriaSklepu) ? nazwakategorii : KategorieModel.ListaKategorii[nazwakategorii].KategoriaSklepu) + ";";
-                        // Brutto is recalculated before netto, and each call passes the current
-                        // CenaBrutto as its base prices, so a product in several mapped categories
-                        // is repriced once per category, each time starting from the price the
-                        // previous category produced.
+                        // Each call passes the current price as its base prices, so a product in
+                        // several mapped categories is repriced once per category, each time
+                        // starting from the price the previous category produced.
                         towar.CenaBrutto = KategorieModel.ObliczNowąCenę(nazwakategorii, towar.ProducentNazwa, towar.CenaBrutto, towar.CenaBrutto, towar.CenaBrutto, KategorieModel.ListaKategorii[nazwakategorii].PrzeliczanieCen.PoziomCeny, towar.CenaBrutto);
-                        towar.CenaNetto = KategorieModel.ObliczNowąCenę(nazwakategorii, towar.ProducentNazwa, towar.CenaBrutto, towar.CenaBrutto, towar.CenaBrutto, KategorieModel.ListaKategorii[nazwakategorii].PrzeliczanieCen.PoziomCeny, towar.CenaNetto);
+                        towar.CenaNetto = KategorieModel.ObliczNowąCenę(nazwakategorii, towar.ProducentNazwa, towar.CenaNetto, towar.CenaNetto, towar.CenaNetto, KategorieModel.ListaKategorii[nazwakategorii].PrzeliczanieCen.PoziomCeny, towar.CenaNetto);
                     }
                     else towar.NazwaGrupy += nazwakategorii + ";";
                 }
@@ -170,8 +169,7 @@ namespace HurtowniaProvider
                         {
                             towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[nazwakategorii].KategoriaSklepu) ? nazwakategorii : KategorieModel.ListaKategorii[nazwakategorii].KategoriaSklepu) + ";";
                             towar.CenaBrutto = KategorieModel.ObliczNowąCenę(nazwakategorii, towar.ProducentNazwa, towar.CenaBrutto, towar.CenaBrutto, towar.CenaBrutto, KategorieModel.ListaKategorii[nazwakategorii].PrzeliczanieCen.PoziomCeny, towar.CenaBrutto);
-                            // Unlike SaveFullXML, the netto price is recalculated from CenaNetto
-                            // itself as the base, and the short file skips photos.
+                            // The short file skips photos.
                             towar.CenaNetto = KategorieModel.ObliczNowąCenę(nazwakategorii, towar.ProducentNazwa, towar.CenaNetto, towar.CenaNetto, towar.CenaNetto, KategorieModel.ListaKategorii[nazwakategorii].PrzeliczanieCen.PoziomCeny, towar.CenaNetto);
                         }
                         else towar.NazwaGrupy += nazwakategorii + ";";
