@@ -146,6 +146,7 @@ namespace Tests
             Assert.Equal(10m, KategorieModel.ObliczNowąCenę("K", "P", 10m, 8m, 15m, ""));
             Assert.Equal(8.8m, KategorieModel.ObliczNowąCenę("K", "P", 10m, 8m, 15m, "Klienta + 10"));
             Assert.Equal(13.5m, KategorieModel.ObliczNowąCenę("K", "P", 10m, 8m, 15m, "detaliczna-10%"));
+            Assert.Equal(11m, KategorieModel.ObliczNowąCenę("K", "P", 10m, 0m, 15m, "klienta+10"));
             Assert.Equal(11.25m, KategorieModel.ObliczNowąCenę("K", "P", 10m, 8m, 15m, "+12,5"));
             Assert.Contains("Dom / Kuchnia", Assert.Throws<FormatException>(() => KategorieModel.ObliczNowąCenę("Dom / Kuchnia", "P", 10m, 8m, 15m, "hurtowa")).Message);
 

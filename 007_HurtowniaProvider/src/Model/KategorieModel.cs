@@ -53,7 +53,8 @@ namespace HurtowniaProvider.Model
         /// <summary>
         /// The price of a product in a category: the base, client or retail price as the price
         /// level names it ("bazowa", "klienta", "detaliczna"; none: the base price), changed by the
-        /// percent that follows it ("klienta+20", "detaliczna-5", "+10"), rounded to 0.01.
+        /// percent that follows it ("klienta+20", "detaliczna-5", "+10"), rounded to 0.01. A client
+        /// or retail price of 0 (none in the feed) gives way to the base price.
         /// </summary>
         public static decimal ObliczNowąCenę(string kategoria, string producent, decimal cenaBazowa, decimal cenaKlienta, decimal cenaDetaliczna, string poziomCeny)
         {
@@ -62,7 +63,8 @@ namespace HurtowniaProvider.Model
                 throw new FormatException(string.Format("Nieznany poziom ceny \"{0}\" kategorii {1}", poziomCeny, kategoria));
             string cena = poziom.Groups[1].Value.ToLowerInvariant();
             decimal procent = poziom.Groups[2].Success ? decimal.Parse(poziom.Groups[2].Value.Replace(" ", "").Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture) : 0;
-            return Math.Round((cena == "klienta" ? cenaKlienta : cena == "detaliczna" ? cenaDetaliczna : cenaBazowa) * (100 + procent) / 100, 2);
+            decimal wybrana = cena == "klienta" ? cenaKlienta : cena == "detaliczna" ? cenaDetaliczna : cenaBazowa;
+            return Math.Round((wybrana == 0 ? cenaBazowa : wybrana) * (100 + procent) / 100, 2);
         }
 
         /// <summary>
