@@ -90,5 +90,8 @@ namespace SynchronizatorECommerce2Ksiegowy
                 }
             }
         }
+
+        /// <summary>The enova context when enova starts the program; null when it runs on its own.</summary>
+        public static Soneta.Business.Context EnovaContext;
     }
 }
