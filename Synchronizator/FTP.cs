@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 
@@ -31,6 +32,19 @@ namespace SynchronizatorECommerce2Ksiegowy
             using (Stream strumien = zadanie.GetRequestStream())
                 strumien.Write(dane, 0, dane.Length);
             using (zadanie.GetResponse()) { }
+        }
+
+        /// <summary>Names of the files in the shop's FTP folder for files (its photos).</summary>
+        public static List<string> PobierzListeZdjecSklepu()
+        {
+            FtpWebRequest zadanie = Zadanie(Program.ProviderSklepowy.AdresFTPWrzuceniaPlikow(), WebRequestMethods.Ftp.ListDirectory);
+            List<string> lista = new List<string>();
+            using (WebResponse odpowiedz = zadanie.GetResponse())
+            using (StreamReader czytnik = new StreamReader(odpowiedz.GetResponseStream()))
+                for (string linia = czytnik.ReadLine(); linia != null; linia = czytnik.ReadLine())
+                    if (linia.Trim() != "")
+                        lista.Add(Path.GetFileName(linia.Trim()));
+            return lista;
         }
     }
 }

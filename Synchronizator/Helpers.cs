@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml.Linq;
 
 namespace SynchronizatorECommerce2Ksiegowy
@@ -167,6 +169,82 @@ namespace SynchronizatorECommerce2Ksiegowy
         private static decimal Liczba(string tekst)
         {
             return tekst == "" ? 0 : decimal.Parse(ParserPrzecinekKropka(tekst), NumberStyles.Any, CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>Hex MD5 of the text's UTF-8 bytes.</summary>
+        public static string GenerujMD5(string tekst)
+        {
+            using (MD5 md5 = MD5.Create())
+                return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(tekst)).Select(b => b.ToString("x2")));
+        }
+
+        /// <summary>A NIP of ten digits in the layout 123-456-78-90 (other characters dropped); else its digits.</summary>
+        public static string formatNip(string nip)
+        {
+            string cyfry = new string(nip.Where(char.IsDigit).ToArray());
+            if (cyfry.Length != 10)
+                return cyfry;
+            return cyfry.Substring(0, 3) + "-" + cyfry.Substring(3, 3) + "-" + cyfry.Substring(6, 2) + "-" + cyfry.Substring(8, 2);
+        }
+
+        /// <summary>
+        /// The order's payment name (platnosc_nazwa), or the provider's name for it where setting
+        /// MapowaniePlatnosci gives one.
+        /// </summary>
+        public static string PobierzPlatnoscDoZamowienia(XElement o)
+        {
+            string platnosc = ((string)o.Element("platnosc_nazwa") ?? "").Trim();
+            foreach (string para in Konfiguracja.MapowaniePlatnosci.Split(';'))
+            {
+                string[] nazwy = para.Split('=');
+                if (nazwy.Length == 2 && nazwy[0].Trim() == platnosc)
+                    return nazwy[1].Trim();
+            }
+            return platnosc;
+        }
+
+        /// <summary>The order's notes (uwagi), for the document's description.</summary>
+        public static string ParserUwagDoZamowienia(XElement o)
+        {
+            return ((string)o.Element("uwagi") ?? "").Trim();
+        }
+
+        /// <summary>
+        /// Sends to the shop's FTP folder for files the product's photos and files that the shop
+        /// lacks (naSklepie: the names it has), and returns the &lt;zdjecie&gt; elements of its photos.
+        /// </summary>
+        public static string EksportPlikowDlaTowaru(string kod, List<string> naSklepie)
+        {
+            Towar towar = new Towar();
+            foreach (string katalog in new[] { Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami, Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami })
+                foreach (string plik in PlikiTowaru(katalog, kod))
+                {
+                    string nazwa = Path.GetFileName(plik);
+                    if (naSklepie == null || !naSklepie.Contains(nazwa))
+                        FTP.UploadFTP(plik, Program.ProviderSklepowy.AdresFTPWrzuceniaPlikow() + nazwa, false);
+                    if (katalog == Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami)
+                        towar.Zdjęcia.Add(nazwa);
+                }
+            return towar.ZdjeciaXML();
+        }
+
+        /// <summary>The product's descriptions: its text files (.txt, .htm, .html) in the folder for files, joined.</summary>
+        public static string EksportOpisówZPlikowDlaTowaru(string kod)
+        {
+            return string.Join(Environment.NewLine, PlikiTowaru(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami, kod)
+                .Where(p => new[] { ".txt", ".htm", ".html" }.Contains(Path.GetExtension(p).ToLowerInvariant())).Select(p => File.ReadAllText(p)));
+        }
+
+        /// <summary>
+        /// The files of a folder that belong to a product: named by its code, alone or followed by
+        /// setting DelimiterWNazwachZdjec ("_" by default) and more (K1.jpg, K1_2.jpg).
+        /// </summary>
+        private static IEnumerable<string> PlikiTowaru(string katalog, string kod)
+        {
+            if (string.IsNullOrEmpty(katalog) || !Directory.Exists(katalog))
+                return new string[0];
+            string delimiter = Konfiguracja.DelimiterWNazwachZdjec ?? "_";
+            return Directory.GetFiles(katalog).Where(p => Path.GetFileNameWithoutExtension(p) == kod || Path.GetFileName(p).StartsWith(kod + delimiter)).OrderBy(p => p);
         }
     }
 }

@@ -171,5 +171,7 @@ namespace SynchronizatorECommerce2Ksiegowy
             get { int n; int.TryParse(Sklepu("OstatnieZaimportowaneZamowienie"), out n); return n; }
             set { UstawSklepu("OstatnieZaimportowaneZamowienie", value.ToString()); }
         }
+        /// <summary>The provider's names for the shop's payment names: "shop name=provider name;…".</summary>
+        public static string MapowaniePlatnosci { get { return Dostawcy("MapowaniePlatnosci"); } }
     }
 }

@@ -58,5 +58,11 @@ namespace Solex
         {
             return GetValueInseadOfKey ? wpis.Wartosc : wpis.Klucz;
         }
+
+        /// <summary>Whether an entry has the given key.</summary>
+        public bool Contains(string klucz)
+        {
+            return Lista.Items.Cast<WpisUstawienia>().Any(w => w.Klucz == klucz);
+        }
     }
 }
