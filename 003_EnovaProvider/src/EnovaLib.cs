@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Soneta.Business;
 using Soneta.Towary;
+using Towar = Soneta.Towary.Towar;
 using System.IO;
 using Soneta.Handel;
 using SynchronizatorECommerce2Ksiegowy;
@@ -10,7 +11,7 @@ using Soneta.Magazyny;
 using System.Windows.Forms;
 using Soneta.CRM;
 using System.Xml.Linq;
-using Evrotec;
+using Solex;
 using Soneta.Kasa;
 using Soneta.Core;
 
@@ -745,7 +746,8 @@ namespace EnovaProvider
                     if ((decimal.Parse(o.Element("wysylka").Element("brutto").Value)) > 0)
                     {
                         // A shipping line is added only when the gross shipping cost is above
-                        // zero. It is always quantity 1, with the net shipping value.
+                        // zero. It is always quantity 1, with the gross shipping value (the shop
+                        // may leave the net one empty; the document counts from gross).
                         var towar = tm.Towary.WgKodu[Konfiguracja.SymbolUslugiTransportowej];
                         if (towar != null)
                         {
@@ -753,7 +755,7 @@ namespace EnovaProvider
                             hm.PozycjeDokHan.AddRow(pozycja);
                             pozycja.Towar = towar;
                             pozycja.Ilosc = new Soneta.Towary.Quantity(1, null);
-                            pozycja.UstawWartośćPLN(Decimal.Parse(o.Element("wysylka").Element("netto").Value));
+                            pozycja.UstawWartośćPLN(Decimal.Parse(o.Element("wysylka").Element("brutto").Value));
                         }
                         else
                             throw new Exception("Nie można dodać usługi dostawy do zamówienia. Sprawdź czy w Enova jest dostępna usługa: " + Konfiguracja.SymbolUslugiTransportowej);

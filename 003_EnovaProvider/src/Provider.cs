@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using SynchronizatorECommerce2Ksiegowy.Kontract;
 using SynchronizatorECommerce2Ksiegowy;
-using SynchronizatorECommerce2Ksiegowy.Log;
 
 
 namespace EnovaProvider{

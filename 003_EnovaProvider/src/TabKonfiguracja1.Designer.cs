@@ -299,7 +299,7 @@ namespace EnovaProvider
             this.Enova_NazwaProduktowNaSklep.CustomWidth = 150;
             this.Enova_NazwaProduktowNaSklep.DefaultValue = "Pole nazwa w towarze";
             this.Enova_NazwaProduktowNaSklep.DifficultyLevel = Solex.DifficultyLevels.Difficulty.NORMAL;
-            this.Enova_NazwaProduktowNaSklep.GetValueInseadOfKey = false;
+            this.Enova_NazwaProduktowNaSklep.GetValueInseadOfKey = true;
             this.Enova_NazwaProduktowNaSklep.IsRequired = true;
             this.Enova_NazwaProduktowNaSklep.Label = "Nazwa towarów";
             this.Enova_NazwaProduktowNaSklep.Location = new System.Drawing.Point(7, 138);
