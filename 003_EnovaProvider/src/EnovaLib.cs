@@ -107,7 +107,7 @@ namespace EnovaProvider
             {
                 var tm = TowaryModule.GetInstance(session);
                 var mm = MagazynyModule.GetInstance(session);
-                Log.Tip("Ładowanie magazynu o nazwie: " + Konfiguracja.SymbolNazwaMagazynuSystemuKsiegowego);
+                Log.Tip("Ładowanie magazynu o nazwie: " + Konfiguracja.SymbolNazwaMagazynuSystemuKsiegowego.First());
                 var magazyn = mm.Magazyny.WgNazwa[Konfiguracja.SymbolNazwaMagazynuSystemuKsiegowego.First()];
                 Soneta.Towary.Towary towary = tm.Towary;
                 var towArr = towary.CreateView();

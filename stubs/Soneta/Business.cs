@@ -388,6 +388,7 @@ namespace Soneta.Business.App
             Dane = XElement.Load(plik);
         }
 
+        /// <summary>The stand-in keeps no operators: user and password are not checked.</summary>
         public Login Login(bool nowy, string uzytkownik, string haslo)
         {
             return new Login(this);
@@ -439,7 +440,7 @@ namespace Soneta.Types
     /// <summary>An amount of money.</summary>
     public struct Currency
     {
-        public Currency(decimal wartosc) : this()
+        internal Currency(decimal wartosc) : this()
         {
             Value = wartosc;
         }
@@ -457,7 +458,7 @@ namespace Soneta.Types
     {
         private readonly decimal procent;
 
-        public Percent(decimal procent)
+        internal Percent(decimal procent)
         {
             this.procent = procent;
         }
