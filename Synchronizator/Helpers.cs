@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Web;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml.Linq;
 
 namespace SynchronizatorECommerce2Ksiegowy
@@ -205,6 +207,37 @@ namespace SynchronizatorECommerce2Ksiegowy
             var opisy = PlikiTowaru(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami, kod)
                 .Where(p => new[] { ".txt", ".htm", ".html" }.Contains(Path.GetExtension(p).ToLowerInvariant()));
             return string.Join(Environment.NewLine, opisy.Select(p => File.ReadAllText(p)));
+        }
+
+        /// <summary>A NIP of ten digits in the layout 123-456-78-90 (other characters dropped); else its digits.</summary>
+        public static string formatNip(string nip)
+        {
+            string cyfry = new string(nip.Where(char.IsDigit).ToArray());
+            if (cyfry.Length != 10)
+                return cyfry;
+            return cyfry.Substring(0, 3) + "-" + cyfry.Substring(3, 3) + "-" + cyfry.Substring(6, 2) + "-" + cyfry.Substring(8, 2);
+        }
+
+        /// <summary>
+        /// The order's payment name (platnosc_nazwa), or the provider's name for it where setting
+        /// MapowaniePlatnosci gives one.
+        /// </summary>
+        public static string PobierzPlatnoscDoZamowienia(XElement o)
+        {
+            string platnosc = ((string)o.Element("platnosc_nazwa") ?? "").Trim();
+            foreach (string para in Konfiguracja.MapowaniePlatnosci.Split(';'))
+            {
+                string[] nazwy = para.Split('=');
+                if (nazwy.Length == 2 && nazwy[0].Trim() == platnosc)
+                    return nazwy[1].Trim();
+            }
+            return platnosc;
+        }
+
+        /// <summary>The order's notes (uwagi), for the document's description.</summary>
+        public static string ParserUwagDoZamowienia(XElement o)
+        {
+            return ((string)o.Element("uwagi") ?? "").Trim();
         }
 
         private static IEnumerable<string> PlikiTowaru(string katalog, string kod)
