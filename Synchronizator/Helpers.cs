@@ -189,16 +189,16 @@ namespace SynchronizatorECommerce2Ksiegowy
         /// </summary>
         public static string EksportPlikowDlaTowaru(string kod, List<string> zdjeciaNaSerwerze)
         {
-            string wynik = "";
+            Towar towar = new Towar();
+            string adres = Program.ProviderSklepowy.AdresFTPWrzuceniaPlikow();
             foreach (string plik in PlikiTowaru(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami, kod))
             {
                 string nazwa = Path.GetFileName(plik);
-                string adres = Program.ProviderSklepowy.AdresFTPWrzuceniaPlikow();
                 if (!string.IsNullOrEmpty(adres) && (zdjeciaNaSerwerze == null || !zdjeciaNaSerwerze.Contains(nazwa)))
                     FTP.UploadFTP(plik, adres + nazwa, false);
-                wynik += string.Format("\n\t<zdjecie><![CDATA[{0}]]></zdjecie>", nazwa);
+                towar.Zdjęcia.Add(nazwa);
             }
-            return wynik;
+            return towar.ZdjeciaXML();
         }
 
         /// <summary>The text of the product's description files (.txt, .htm, .html) in the provider's files folder.</summary>

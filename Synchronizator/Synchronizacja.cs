@@ -56,16 +56,16 @@ namespace SynchronizatorECommerce2Ksiegowy
             IProviderKsiegowy provider = Provider;
             sklep.PobierzZamowienia();
             XDocument zamowienia = XDocument.Load(Konfiguracja.KatalogWybranegoProfilu + "zamowienia.xml");
+            if (!provider.ObsługujeZapisZamówień())
+            {
+                Log.Tip("System " + provider.Nazwa() + " nie obsługuje zapisu zamówień.");
+                return;
+            }
             foreach (XElement zamowienie in zamowienia.Root.Elements("zamowienie"))
             {
                 string numer = (string)zamowienie.Element("numer");
                 try
                 {
-                    if (!provider.ObsługujeZapisZamówień())
-                    {
-                        Log.Tip("System " + provider.Nazwa() + " nie obsługuje zapisu zamówień.");
-                        return;
-                    }
                     provider.ImportZamowienia(zamowienie);
                     sklep.AdresPotwierdzeniaZamowienia(numer);
                     Konfiguracja.OstatnieZaimportowaneZamowienie = int.Parse(numer);

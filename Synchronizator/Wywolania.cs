@@ -9,8 +9,7 @@ namespace SynchronizatorECommerce2Ksiegowy
         /// <summary>Returns the text that the address answers, read as UTF-8.</summary>
         public static string PobierzXMLZeStrony(string adres)
         {
-            using (WebClient klient = new WebClient { Encoding = Encoding.UTF8 })
-                return klient.DownloadString(adres);
+            return Pobierz(adres, null);
         }
 
         /// <summary>
@@ -23,13 +22,18 @@ namespace SynchronizatorECommerce2Ksiegowy
             {
                 try
                 {
-                    using (WebClient klient = new WebClient { Encoding = Encoding.UTF8, Credentials = new NetworkCredential(login, haslo) })
-                        return klient.DownloadString(adres);
+                    return Pobierz(adres, new NetworkCredential(login, haslo));
                 }
                 catch (WebException) when (proba < liczbaProb)
                 {
                 }
             }
+        }
+
+        private static string Pobierz(string adres, ICredentials dane)
+        {
+            using (WebClient klient = new WebClient { Encoding = Encoding.UTF8, Credentials = dane })
+                return klient.DownloadString(adres);
         }
     }
 }
