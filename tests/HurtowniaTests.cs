@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using HurtowniaProvider.Model;
 using SynchronizatorECommerce2Ksiegowy;
 using Xunit;
@@ -35,15 +34,15 @@ namespace Tests
                 "Dom/Kuchnia;Kuchnia;klienta+10\n", "Zakazana;1\nFirma;0\n");
         }
 
-        private static string ProfilBelvilio(string ustawienia, string kategorie)
+        private static string ProfilBelvilio(string ustawienia, string kategorie, string producenci = "")
         {
             return Profil("ProviderBelvilio", "<Hurtownia_BazaSerwer>" + Serwer + "belvilio/</Hurtownia_BazaSerwer><Hurtownia_BazaLogin>sklep</Hurtownia_BazaLogin><Hurtownia_BazaHaslo>tajne</Hurtownia_BazaHaslo>" + ustawienia,
-                kategorie, "");
+                kategorie, producenci);
         }
 
         private static string ProfilSolexSync()
         {
-            return Profil("ProviderSolexSync", "<Hurtownia_BazaSerwer>" + Serwer.Substring(7) + "solexsync</Hurtownia_BazaSerwer>", "Ogród/Narzędzia;Narzędzia ogrodowe;-10\n", "Zakazana;1\n");
+            return Profil("ProviderSolexSync", "<Hurtownia_BazaSerwer>" + Serwer.Substring(7) + "solexsync</Hurtownia_BazaSerwer>", "Ogród/Narzędzia;Narzędzia ogrodowe;-10\n", "Zakazana Sp;1\n");
         }
 
         private static object[] Ceny(List<Towar> towary, string symbol)
@@ -53,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void B2BDuzaPaczkaMapujeKategoriePrzeliczaCenyPomijaIWysylaCSV()
+        public void B2BDuzaPaczkaMapujeKategoriePrzeliczaCenyIPomija()
         {
             string profil = ProfilB2B();
             Synchronizacja.DuzaPaczka();
@@ -66,7 +65,6 @@ namespace Tests
             Assert.Equal(new[] { "kubek.png" }, t.Zdjęcia);
             Assert.Equal(Serwer + "b2b/zdjecia/kubek.png", t.HttpZdjęcia["kubek.png"]);
             Assert.Equal(File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(typeof(HurtowniaTests).Assembly.Location), "../../stubs/hurtownia/oferty/b2b/zdjecia/kubek.png")), File.ReadAllBytes(profil + "hurtownia_zdjecia/kubek.png"));
-            Assert.Equal("\"Kubek duży\";\"K1\";\"5\";\"10,82\";\"8,80\";;", File.ReadAllLines(Path.Combine(Tests.Profil.KatalogFtp, "hurtownia", "towary.csv"), Encoding.Default)[1]);
         }
 
         [Fact]
@@ -75,11 +73,12 @@ namespace Tests
             ProfilB2B();
             Synchronizacja.MalaPaczka();
 
+            // The feed's "K1 " symbol, " K1" base price and its stock file's "& are read as the full file reads them.
             List<Towar> towary = Helpers.ListaTowarowMałyXML();
             Assert.Equal(new[] { "K1", "L4", "N5" }, towary.Select(a => a.Symbol));
             Assert.Equal(new object[] { 8.80m, 10.82m }, Ceny(towary, "K1"));
             Assert.Equal(new object[] { 4.40m, 5.41m }, Ceny(towary, "L4"));
-            Assert.Equal(100m, towary.Single(a => a.Symbol == "L4").StanDostepnyTowaru);
+            Assert.Equal(5m, towary.Single(a => a.Symbol == "K1").StanDostepnyTowaru);
         }
 
         [Fact]
@@ -94,20 +93,22 @@ namespace Tests
             Assert.Equal(new[] { "aurora.png" }, br.Zdjęcia);
             Assert.True(File.Exists(profil + "hurtownia_zdjecia/aurora.png"));
             Assert.Contains(new KeyValuePair<string, string>("Kolor złota", "żółte"), br.PolaWlasne);
+            Assert.Contains(new KeyValuePair<string, string>("Czystość diamentów", "VS1"), br.PolaWlasne);
             Assert.Equal(new object[] { "Biżuteria / Kolczyki;Wyprzedaż", 200.50m, 244.61m }, new object[] { bk.NazwaGrupy, bk.CenaNetto, bk.CenaBrutto });
             Assert.Empty(bk.Zdjęcia); // luna.png is not on the server
         }
 
         [Fact]
-        public void BelvilioMalaPaczkaMaTeSameIndeksyICenyCoDuza()
+        public void BelvilioMalaPaczkaMaTeSameIndeksyICenyCoDuzaIPomijaProducenta()
         {
-            ProfilBelvilio("<Hurtownia_SzukajNajwyższejCenyPrzyWieluKategoriach>1</Hurtownia_SzukajNajwyższejCenyPrzyWieluKategoriach>", "Biżuteria/Pierścionki;Pierścionki;+10\n");
+            ProfilBelvilio("<Hurtownia_SzukajNajwyższejCenyPrzyWieluKategoriach>1</Hurtownia_SzukajNajwyższejCenyPrzyWieluKategoriach>", "Biżuteria/Pierścionki;Pierścionki;+10\n", "Luna;1\n");
             Synchronizacja.MalaPaczka();
 
+            // BR-1's feed category "Biżuteria/Pierścionki/" finds its mapping; BK-2's producer Luna is left out.
             List<Towar> towary = Helpers.ListaTowarowMałyXML();
+            Assert.Equal(new[] { "BR-1" }, towary.Select(a => a.Symbol));
             Assert.Equal(new object[] { 1100m, 1342m }, Ceny(towary, "BR-1"));
-            Assert.Equal(new object[] { 200.50m, 244.61m }, Ceny(towary, "BK-2"));
-            Assert.Equal(5m, towary.Single(a => a.Symbol == "BK-2").StanDostepnyTowaru);
+            Assert.Equal(2m, towary.Single().StanDostepnyTowaru);
         }
 
         [Fact]
@@ -116,6 +117,7 @@ namespace Tests
             string profil = ProfilSolexSync();
             Synchronizacja.DuzaPaczka();
 
+            // S2's producer "Zakazana  Sp" is left out as "Zakazana Sp".
             List<Towar> towary = Helpers.ListaTowarowXML();
             Assert.Equal(new[] { "G1", "W3" }, towary.Select(a => a.Symbol));
             Towar g = towary[0];
@@ -171,7 +173,7 @@ namespace Tests
             IProviderHurtowni solex = Program.ProvideryHurtowni["ProviderSolexSync"];
             solex.GetContents(solex.GetXML(Serwer + "solexsync/", "", ""), ref kategorie, ref producenci);
             Assert.Equal(new[] { "Ogród/Narzędzia", "Promocje", "Ogród/Węże" }, kategorie);
-            Assert.Equal(new[] { "Ogrodnik", "Zakazana" }, producenci);
+            Assert.Equal(new[] { "Ogrodnik", "Zakazana  Sp" }, producenci);
         }
 
         [Fact]

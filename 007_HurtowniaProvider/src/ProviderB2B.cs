@@ -413,8 +413,7 @@ namespace HurtowniaProvider
             XElement doc = XElement.Parse(plikToarmyXML);
 
             Log.Tip("Parsowanie stanów");
-            // Unlike the price feeds, the stock feed is parsed without the ampersand rewrite.
-            XElement stany = XElement.Parse(plikStanyXML);
+            XElement stany = XElement.Parse(plikStanyXML.Replace("\"&", " \""));
             
             Log.Tip("Parsowanie cen");
             XElement ceny = XElement.Parse(plikCenyXML.Replace("\"&", " \""));
@@ -438,10 +437,7 @@ namespace HurtowniaProvider
             foreach (XElement towarXML in towary)
             {
                 var nowyTowar = new Towar();
-                // The symbol is not trimmed here, and the stock lookup below trims only the feed
-                // side. A symbol with surrounding spaces therefore matches nothing and gets stock
-                // 0.
-                nowyTowar.Symbol = towarXML.Element("kod").Value;
+                nowyTowar.Symbol = towarXML.Element("kod").Value.Trim();
                 nowyTowar.NazwaTowaru = HurtowniaHelpers.OczyscTekst(towarXML.Element("nazwa").Value);
 
                 try
@@ -463,9 +459,7 @@ namespace HurtowniaProvider
                 decimal cenaBazowaBrutto = 0;
                 try
                 {
-                    // This lookup compares kodProduktu without trimming, unlike the stock, client
-                    // and retail lookups.
-                    var cena = ceny.Descendants("cena").Where(a => a.Element("kodProduktu").Value == nowyTowar.Symbol).First();
+                    var cena = ceny.Descendants("cena").Where(a => a.Element("kodProduktu").Value.Trim() == nowyTowar.Symbol).First();
                     cenaBazowaNetto = Convert.ToDecimal(Helpers.ParserPrzecinekKropka(cena.Element("cenaNetto").Value));
                     cenaBazowaBrutto = Convert.ToDecimal(Helpers.ParserPrzecinekKropka(cena.Element("cenaBrutto").Value));
                 }

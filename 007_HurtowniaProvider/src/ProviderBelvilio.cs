@@ -282,10 +282,9 @@ namespace HurtowniaProvider
                     towar.PolaWlasne.Add(new KeyValuePair<string, string>("Masa diamentów", MasaDiamentów));  
                 }
                 catch { }
-                // This reads diamenty_masa, the same element as the diamond mass above.
                 try
                 {
-                    CzystośćDiamentów = item.Element("diamenty_masa").Value;
+                    CzystośćDiamentów = item.Element("diamenty_czystosc").Value;
                     towar.PolaWlasne.Add(new KeyValuePair<string, string>("Czystość diamentów", CzystośćDiamentów));  
                 }
                 catch { }
@@ -416,7 +415,7 @@ namespace HurtowniaProvider
                 bool szukajNajwyższejCenyPrzyWieluKategoriach = Konfiguracja.SzukajNajwyższejCenyPrzyWieluKategoriach;
                 towar.NazwaGrupy = "";
                 string[] linieKategorii = item.Descendants("kategoria").First().Value.Split(';');
-                string producent = towar.ProducentNazwa;
+                string producent = item.Element("producent").Value;
                 towar.ProducentNazwa = producent;
 
                 // Pominięcie towaru jeżeli jest na liście producentów do pominięcia
@@ -434,10 +433,7 @@ namespace HurtowniaProvider
                     string kategoriaStripped = kategoria.TrimEnd('>').Trim();
                     char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // odwrócenie separatora
                     string kategoriaReversed = "";
-                    // This Split keeps empty segments, unlike the full export. "A//B" becomes "A /
-                    // / B" here, so the same feed line can produce a different key from the one
-                    // built in SaveFullXML.
-                    foreach (string s in kategoriaStripped.Split(separator)) // odwracanie listy kategorii
+                    foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // odwracanie listy kategorii
                     {
                         kategoriaReversed = kategoriaReversed + ((!string.IsNullOrEmpty(kategoriaReversed)) ? (" " + separator + " ") : "") + s.Trim();
                     }

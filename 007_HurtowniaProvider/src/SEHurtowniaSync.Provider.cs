@@ -38,6 +38,7 @@ namespace HurtowniaProvider
             foreach (var towar in listtowar)
             {
                 Log.StatusPerformStep(step++);
+                towar.ProducentNazwa = HurtowniaHelpers.OczyscTekst(towar.ProducentNazwa);
                 // When at least one producer is marked NieEksportuj, products with no producer
                 // name are dropped as well; with no such producers they pass through.
                 if ((string.IsNullOrEmpty(towar.ProducentNazwa) && nie_eksportuj > 0) || (KategorieModel.ListaProducentów.ContainsKey(towar.ProducentNazwa) && KategorieModel.ListaProducentów[towar.ProducentNazwa].NieEksportuj)) continue;
@@ -146,8 +147,7 @@ namespace HurtowniaProvider
             {
                 towar.Provider = "Hurtownia";
                 var kategorie = towar.NazwaGrupy.Split(';');
-                // Producer names are cleaned before the NieEksportuj lookup here, which
-                // SaveFullXML does not do.
+                // Producer names are cleaned before the NieEksportuj lookup, as in SaveFullXML.
                 towar.ProducentNazwa = HurtowniaHelpers.OczyscTekst(towar.ProducentNazwa);
 
                 if (KategorieModel.ListaProducentów.ContainsKey(towar.ProducentNazwa) && KategorieModel.ListaProducentów[towar.ProducentNazwa].NieEksportuj) Log.StatusPerformStep(++i);
