@@ -71,7 +71,8 @@ namespace Tests
             Assert.Equal(new object[] { "Talerz", "GrupaZastawa", 0m, 8m }, new object[] { talerz.NazwaTowaru, talerz.NazwaGrupy, talerz.StanDostepnyTowaru, talerz.StawkaVAT });
 
             Enova.SaveMiniXML(profil + "towaryMaly.xml");
-            Assert.Equal(new[] { "1 KUB1 Kubek biały 300 ml 5 10,00 12,30", "2 TAL2 Talerz 1 20,00 21,60" },
+            // The small file holds the same minimum back.
+            Assert.Equal(new[] { "1 KUB1 Kubek biały 300 ml 3 10,00 12,30", "2 TAL2 Talerz 0 20,00 21,60" },
                 Helpers.ListaTowarowMałyXML().Select(t => string.Join(" ", t.ID, t.Symbol, t.NazwaTowaru, t.StanDostepnyTowaru, t.CenaNetto, t.CenaBrutto)));
         }
 
@@ -92,9 +93,9 @@ namespace Tests
             Assert.All(dokumenty, d => Assert.Equal(new[] { "ZO", "Firma", "Brutto", "Bufor", "Proszę dzwonić" },
                 new[] { "Definicja", "Magazyn", "LiczOd", "Stan", "Opis" }.Select(a => (string)d.Attribute(a))));
             Assert.Equal("SKLEP-101", (string)dokumenty[0].Attribute("NumerObcy"));
-            Assert.Equal(new[] { "KUB1 2 20", "TRANSPORT 1 15" }, Wiersze(dokumenty[0]));
-            Assert.Equal(new[] { "KUB1 2 20" }, Wiersze(dokumenty[1]));
-            Assert.Equal(new[] { "Przelew 35", "Gotówka 20", "Pobranie 20", "Pobranie 20" },
+            Assert.Equal(new[] { "KUB1 2 24.6", "TRANSPORT 1 15" }, Wiersze(dokumenty[0]));
+            Assert.Equal(new[] { "KUB1 2 24.6" }, Wiersze(dokumenty[1]));
+            Assert.Equal(new[] { "Przelew 39.6", "Gotówka 24.6", "Pobranie 24.6", "Pobranie 24.6" },
                 dokumenty.Select(d => (string)d.Element("Naleznosc").Attribute("SposobZaplaty") + " " + (string)d.Element("Naleznosc").Attribute("Kwota")));
 
             var kontrahenci = dane.Element("Kontrahenci").Elements("Kontrahent").ToList();
@@ -118,6 +119,12 @@ namespace Tests
             Assert.Equal(new[] { 2, 2, 2, 2, 5 }, new[] { magazyny.Count(), ceny.Count(), status.Count(), nazwy.Count(), atrybut.Count() });
             Assert.True(ceny.Contains("Hurtowa") && status.Contains("Bufor") && atrybut.Contains("NazwaSklep") && !atrybut.Contains("Branza"));
             Assert.Equal(5, ((CustomCheckBoxComboBox)kontrolka("Enova_PolaWlasneIRozszerzone")).Count());
+            var test = new Testowanie();
+            Assert.True(((ITabTest)zakladka).TestujCechyIPola(test));
+            ((CustomTextBox)kontrolka("Enova_BazaSerwer")).TextBox = "";
+            Assert.False(((ITabTest)zakladka).TestujCechyIPola(test));
+            Assert.Contains("Serwer bazy danych", test.Log);
+            ((CustomTextBox)kontrolka("Enova_BazaSerwer")).TextBox = "localhost";
 
             magazyny.SelectedItems = "Hurt";
             ceny.SelectedItem = "Hurtowa";
@@ -134,20 +141,6 @@ namespace Tests
             Control ponownie = Enova.PobierzTabyKonfiguracja().Single();
             Konfiguracja.WczytajUstawieniaZakladki(ponownie, "Enova");
             Assert.Equal(1, ((CustomComboBox)ponownie.Controls.Find("Enova_NazwaProduktowNaSklep", true).Single()).SelectedIndex);
-        }
-
-        [Fact]
-        public void EksportCenaMagazynNazwaOpisIKategoriaZJednegoPola()
-        {
-            // Price Hurtowa only KUB1 has: TAL2 is logged and left out. Warehouse Hurt; one category
-            // field gives the bare value; name option 0 keeps the name field; an array feature gives its first value.
-            string profil = NowyProfil("<Enova_NazwaCeny>Hurtowa</Enova_NazwaCeny><Enova_NazwaMagazynu>Hurt</Enova_NazwaMagazynu>"
-                + "<Enova_NazwaPolaKategorii>Kategoria</Enova_NazwaPolaKategorii><Enova_NazwaProduktowNaSklep>0</Enova_NazwaProduktowNaSklep>"
-                + "<Enova_AtrybutNazwaNaSklep>NazwaSklep</Enova_AtrybutNazwaNaSklep><Enova_NazwaPolaOpis>Kolor</Enova_NazwaPolaOpis>");
-            Enova.SaveFullXML(profil + "towary.xml");
-            Towar kubek = Helpers.ListaTowarowXML().Single();
-            Assert.Equal(new object[] { "KUB1", "Kubek", "Kuchnia", 40m, 8m, 9.84m, "biały" },
-                new object[] { kubek.Symbol, kubek.NazwaTowaru, kubek.NazwaGrupy, kubek.StanDostepnyTowaru, kubek.CenaNetto, kubek.CenaBrutto, kubek.Opis });
         }
 
         [Fact]

@@ -20,8 +20,8 @@ namespace Tests
         {
             iStoreLib.Klucz = null;
             string sklep = Path.Combine(Path.GetTempPath(), "istore_" + Path.GetRandomFileName() + ".xml");
-            // Order 31 names a good enova has (KUB1); order 30 keeps K1, which enova lacks.
-            File.WriteAllText(sklep, File.ReadAllText(Plik("stubs", "iStoreApi", "sklep.xml"))
+            // Order 31 names a good enova has (KUB1) and costs 7.7 to send; order 30 keeps K1, which enova lacks.
+            File.WriteAllText(sklep, File.ReadAllText(Plik("stubs", "iStoreApi", "sklep.xml")).Replace("<DeliveryPrice>0</DeliveryPrice>", "<DeliveryPrice>7.7</DeliveryPrice>")
                 .Replace("<Quantity>1</Quantity><Netto>10</Netto><Brutto>12.3</Brutto>\n          <Product><Id>23</Id><Symbol>K1</Symbol>",
                          "<Quantity>1</Quantity><Netto>10</Netto><Brutto>12.3</Brutto>\n          <Product><Id>23</Id><Symbol>KUB1</Symbol>"));
             string profil = Profil.Nowy("<Sklep>iStore</Sklep><Provider>Enova</Provider><iStore_AdresSklepu>" + sklep + "</iStore_AdresSklepu>"
@@ -36,8 +36,12 @@ namespace Tests
             Synchronizacja.Zamowienia();
 
             Assert.Equal(new[] { "30", "31" }, XDocument.Load(profil + "zamowienia.xml").Root.Elements("zamowienie").Select(z => (string)z.Element("numer")));
-            XElement dokument = XElement.Load(profil + "Firma.xml").Element("DokHandlowe").Elements("DokumentHandlowy").Single();
-            Assert.Equal(new[] { "IS-31", "Pobranie" }, new[] { (string)dokument.Attribute("NumerObcy"), (string)dokument.Element("Naleznosc").Attribute("SposobZaplaty") });
+            XElement dane = XElement.Load(profil + "Firma.xml"), dokument = dane.Element("DokHandlowe").Elements("DokumentHandlowy").Single();
+            // The gross amounts the customer pays: the goods' line and the shipping.
+            Assert.Equal(new[] { "IS-31", "Pobranie", "20.0" }, new[] { (string)dokument.Attribute("NumerObcy"), (string)dokument.Element("Naleznosc").Attribute("SposobZaplaty"), (string)dokument.Element("Naleznosc").Attribute("Kwota") });
+            Assert.Equal(new[] { "KUB1 12.3", "TRANSPORT 7.7" }, dokument.Elements("PozycjaDokHandlowego").Select(p => (string)p.Attribute("Towar") + " " + (string)p.Attribute("Wartosc")));
+            XElement klient = dane.Element("Kontrahenci").Elements("Kontrahent").Single(k => (string)k.Attribute("Kod") == (string)dokument.Attribute("Kontrahent"));
+            Assert.Equal(new[] { "Leśna 2", "Kraków", "30-001" }, new[] { "Ulica", "Miejscowosc", "KodPocztowy" }.Select(a => (string)klient.Attribute(a)));
             Assert.Equal(new[] { "14", "15" }, XElement.Load(sklep).Element("Orders").Elements("Order").Select(o => (string)o.Element("StatusId")));
             Program.WczytajProfil(profil);
             Assert.Equal(31, Konfiguracja.OstatnieZaimportowaneZamowienie);

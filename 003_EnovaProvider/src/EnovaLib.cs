@@ -181,7 +181,7 @@ namespace EnovaProvider
                     // Stock is the total for the single warehouse loaded above, not across all
                     // warehouses.
                     var stan = stankalk.WgMagazynu[magazyn].StanRazem;
-                    string stanStr = stan.Value.ToString();
+                    string stanStr = Math.Max(stan.Value - Konfiguracja.StanMinimalny, 0).ToString();
 
                     string nazwa = ((TowaryModule.TowarRow)towar).Nazwa;
                     if (Konfiguracja.NazwaTowarowNaSklep == "1" && !string.IsNullOrEmpty(Konfiguracja.AtrybutZKtoregoPobieracNazweTowaru))
@@ -625,8 +625,6 @@ namespace EnovaProvider
                     kontrahent.NIP = nip;
                 }
                 kontrahent.Adres.Ulica = o.Element("adres").Value;
-                kontrahent.Adres.NrDomu = "12";
-                kontrahent.Adres.NrLokalu = "34";
                 kontrahent.Adres.Miejscowosc = o.Element("miasto").Value;
                 kontrahent.Adres.KodPocztowyS = o.Element("kod_pocztowy").Value;
                 kontrahent.Adres.Kraj = o.Element("panstwo").Value;
@@ -728,17 +726,17 @@ namespace EnovaProvider
                                 // Quantity and amounts are parsed with the current culture, so the
                                 // decimal separator in the XML must match the machine's settings.
                                 pozycja.Ilosc = new Soneta.Towary.Quantity(Double.Parse(produkt.Element("ilosc").Value), null);
-                                pozycja.UstawWartośćPLN(Decimal.Parse(produkt.Element("netto").Value));
+                                pozycja.UstawWartośćPLN(Decimal.Parse(produkt.Element("brutto").Value));
                             }
                             else
                                 throw new Exception("Nie można załadować towaru o kodzie: " + produkt.Element("indeks").Value);
                         }
                         catch (Exception ex)
                         {
-                            // The rethrown message includes the code and net value of the line
+                            // The rethrown message includes the code and gross value of the line
                             // that failed. The original exception is not kept as the inner
                             // exception.
-                            throw new Exception("Nie można dodać towaru do faktury: " + produkt.Element("indeks").Value + " w cenie wartość netto =" + produkt.Element("netto").Value + ". Upewnij się czy towar jest w Enova. Bład: " + ex.Message);
+                            throw new Exception("Nie można dodać towaru do faktury: " + produkt.Element("indeks").Value + " w cenie wartość brutto =" + produkt.Element("brutto").Value + ". Upewnij się czy towar jest w Enova. Bład: " + ex.Message);
                         }
                         Log.Tip(string.Format("Dodano towar o symbolu {0} i ilości {1}", produkt.Element("indeks").Value, produkt.Element("ilosc").Value));
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Solex;
 using SynchronizatorECommerce2Ksiegowy;
@@ -27,17 +28,19 @@ namespace EnovaProvider
 
         public bool TestujCechyIPola(Testowanie testowanie)
         {
-            // Only direct children are visited, not controls inside the group boxes. The result is
-            // always true.
-            foreach (Control control in this.Controls)
+            // The fields inside the group boxes are visited too; an empty required field fails the test.
+            bool poprawne = true;
+            foreach (Control grupa in this.Controls)
+            foreach (Control control in grupa.Controls.Cast<Control>().Concat(new[] { grupa }))
             {
-                if (control is CustomTextBox)
+                if (control is CustomTextBox && !(control as CustomTextBox).Validate())
                 {
-                    (control as CustomTextBox).Validate();
+                    testowanie.Log += "Uzupełnij pole: " + (control as CustomTextBox).Label + ". ";
+                    poprawne = false;
                 }
             }
 
-            return true;
+            return poprawne;
         }
 
 

@@ -360,8 +360,6 @@ namespace Soneta.CRM
         }
 
         public string Ulica { set { wiersz.Ustaw("Ulica", value); } }
-        public string NrDomu { set { wiersz.Ustaw("NrDomu", value); } }
-        public string NrLokalu { set { wiersz.Ustaw("NrLokalu", value); } }
         public string Miejscowosc { set { wiersz.Ustaw("Miejscowosc", value); } }
         public string KodPocztowyS { set { wiersz.Ustaw("KodPocztowy", value); } }
         public string Kraj { set { wiersz.Ustaw("Kraj", value); } }
