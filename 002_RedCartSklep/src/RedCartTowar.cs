@@ -119,14 +119,14 @@ namespace RedCartSklep
 
 
         /// <summary>
-        /// Builds a two-entry map from a Towar of the synchronizer; both entries take their value
-        /// from produkt.ProducentID.
+        /// Builds a two-entry map from a Towar of the synchronizer: products_id from
+        /// produkt.ProducentID, tax_value from produkt.StawkaVAT.
         /// </summary>
         public Dictionary<string, object> TowarDictionary(SynchronizatorECommerce2Ksiegowy.Towar produkt)
         {
             Dictionary<string, object> o = new Dictionary<string, object>(2);
             o.Add("products_id", produkt.ProducentID);
-            o.Add("tax_value", produkt.ProducentID);
+            o.Add("tax_value", produkt.StawkaVAT);
             return o;
         }
     }
