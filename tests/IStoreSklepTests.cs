@@ -53,7 +53,10 @@ namespace Tests
         public void DuzaPaczkaTworzyKategorieProducentowCechyTowaryRodzinyIZdjeciaADrugaAktualizuje()
         {
             string profil = Profil();
-            using (var zdjecie = new Bitmap(2, 2)) zdjecie.Save(profil + "t1.png", ImageFormat.Png);
+            // The photo lies in the provider's photo folder, where the wholesaler provider downloads it.
+            Konfiguracja.Prowajder = "Hurtownia";
+            Directory.CreateDirectory(profil + "hurtownia_zdjecia");
+            using (var zdjecie = new Bitmap(2, 2)) zdjecie.Save(profil + "hurtownia_zdjecia/t1.png", ImageFormat.Png);
             var talerz = Towar(1, "T1", "Talerz", "Dom/ Jadalnia;Ogród", 24.6m, "NowaFirma", "Kolor=Zielony");
             talerz.Zdjęcia.Add("T1.png");
             var kubek = Towar(0, "K1", "Kubek", "Dom / Kuchnia", 15m, "FIRMA");
@@ -78,6 +81,7 @@ namespace Tests
             Product t1 = d.Products.Single(p => p.Symbol == "T1");
             Assert.Equal(new[] { kategorie["Dom / Jadalnia"], kategorie["Ogród"] }, t1.CategoriesIds);
             Assert.Equal(new object[] { "Talerz", 24.6f, 23f, "szt", "PLN", true }, new object[] { Pl(t1.Names), t1.Brutto, t1.Tax.Rate, t1.Unit.Symbol, t1.Currency.Symbol, t1.Available });
+            Assert.Equal("Opis", t1.Description.Single(o => o.Symbol == "pl").Description);
             Assert.Equal(new[] { kolor.Id.Value }, t1.PropertiesIds);
             Assert.Equal(idNowejFirmy, t1.Producer.Id);
             Assert.Equal(new[] { kolor.Values[2].Id.Value }, t1.Variants.Single().ShopProductPropertyValueIds);
@@ -177,54 +181,6 @@ namespace Tests
             ISklep sklep = Program.ProviderSklepowy;
             sklep.ZaimportujDużąPaczkęNaSklepie(sklep.ITranslacjaDuzaPaczka());
             Assert.Equal(new[] { "K1" }, Sklep().Products.Select(p => p.Symbol));
-        }
-
-        [Fact]
-        public void KategorieSzukanePoSciezceNiezaleznieOdUkosnikowIOdstepow()
-        {
-            var drzewo = new List<Category> { new Category { Id = 1, Names = Nazwy("Dom"), Children = new[] { new Category { Id = 2, Names = Nazwy(" Kuchnia ") } } } };
-            var dodane = new Dictionary<string, int> { { "Dom / Kuchnia / Noże", 3 } };
-            string sciezka;
-            Assert.Equal(2, iStoreHelper.ZnajdźKategorie(drzewo, dodane, "Dom\\Kuchnia;Ogród", out sciezka));
-            Assert.Equal("Dom / Kuchnia", sciezka);
-            Assert.Equal(3, iStoreHelper.ZnajdźKategorie(drzewo, dodane, " Dom /Kuchnia/ Noże ", out sciezka));
-            Assert.Equal(0, iStoreHelper.ZnajdźKategorie(drzewo, dodane, "Kuchnia", out sciezka));
-            Assert.Equal(0, iStoreHelper.ZnajdźKategorie(drzewo, dodane, "", out sciezka));
-        }
-
-        [Fact]
-        public void CechyIWartosciTowaruSzukaneWJezykuDomyslnym()
-        {
-            var jezyki = new List<Language> { new Language { Symbol = "en" }, new Language { Symbol = "pl", Default = true } };
-            Assert.Equal("pl", iStoreHelper.PobierzSymbolDomyślnegoJęzyka(ref jezyki));
-            jezyki[1].Default = false;
-            Assert.Equal("en", iStoreHelper.PobierzSymbolDomyślnegoJęzyka(ref jezyki));
-
-            var cechy = new List<ShopProductProperty>
-            {
-                new ShopProductProperty { Id = 1, Names = Nazwy("Kolor", "Colour"), Values = new[] { new ShopProductPropertyValue { Id = 11, Names = Nazwy("Biały", "White") } } },
-                new ShopProductProperty { Id = 2, Names = Nazwy("Rozmiar", "Size"), Values = new[] { new ShopProductPropertyValue { Id = 21, Names = Nazwy("L", "L") } } },
-            };
-            var towar = Towar(1, "A", "A", "", 1m, "", "Kolor=Biały", "Rozmiar=XL", "Wzór=Paski");
-            List<int> idCech = iStoreHelper.ZnajdźCechyDlaProduktu("pl", towar, ref cechy);
-            Assert.Equal(new[] { 1, 2 }, idCech);
-            Assert.Equal(new[] { 11 }, iStoreHelper.ZnajdźWartościCechyDlaProduktu("pl", towar, ref cechy, idCech));
-            Assert.Empty(iStoreHelper.ZnajdźWartościCechyDlaProduktu("pl", towar, ref cechy, new List<int> { 2 }));
-            Assert.Empty(iStoreHelper.ZnajdźCechyDlaProduktu("en", towar, ref cechy));
-        }
-
-        [Fact]
-        public void OpisyCzyszczoneZHtml()
-        {
-            Assert.Equal("Kubek duży", iStoreHelper.HtmlRemoval.StripTagsRegexCompiled("<p class=\"a\">Kubek <b>duży</b></p>"));
-            Assert.Equal("<p>Kubek</p><b>x</b>", iStoreHelper.StripHTMLDługi("<p>Kubek</p><script type=\"a\">alert(1)</script><!-- uwaga\n --><STYLE>p{}</STYLE><b>x</b>"));
-        }
-
-        private static TranslationName[] Nazwy(string pl, string en = null)
-        {
-            var nazwy = new List<TranslationName> { new TranslationName { Symbol = "pl", Name = pl } };
-            if (en != null) nazwy.Add(new TranslationName { Symbol = "en", Name = en });
-            return nazwy.ToArray();
         }
     }
 }

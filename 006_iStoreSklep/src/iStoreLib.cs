@@ -320,7 +320,7 @@ namespace iStoreSklep
                     // string, not an exception.
                     throw new Exception("Nie znaleziono pliku ze zdjęciem o nazwie "+toEncode);
                 }
-                using (Bitmap bmp1 = new Bitmap(@pathFind))
+                using (Bitmap bmp1 = new Bitmap(new MemoryStream(File.ReadAllBytes(pathFind))))
                 {
                     using (MemoryStream ms = new MemoryStream())
                     {
