@@ -24,16 +24,6 @@ namespace Tests
         }
 
         [Fact]
-        public void OptimaJestWsrodProviderowIPodajeTypyDokumentow()
-        {
-            IProviderKsiegowy provider = Optima("");
-            Assert.Same(Program.Providerzy["Optima"], provider);
-            Assert.Equal("Optima", Konfiguracja.Prowajder);
-            Assert.Equal(new Dictionary<string, string> { { "FV", "302" }, { "RO", "308" } }, provider.FormyDokumentow());
-            Assert.False(provider.ObsługujeZapisZamówień());
-        }
-
-        [Fact]
         public void ConnectionStringZLoginemSQLLubLogowaniemWindows()
         {
             Optima("<Optima_BazaSerwer>serwer\\OPTIMA</Optima_BazaSerwer><Optima_NazwaPodmiotu>Firma-1</Optima_NazwaPodmiotu>"

@@ -77,17 +77,11 @@ namespace OptimaProvider{
         }
 
         public IDictionary<string, string> StatusyDokumentow(){Konfiguracja.Prowajder = Nazwa();
-            var s = new Dictionary<string, string>();
-            s.Add("Zatwierdzone", "0");
-            s.Add("Bufor", "1");
-            return s;
+            return new Dictionary<string, string>(0);
         }
 
         public IDictionary<string, string> NazwyTowarów(){Konfiguracja.Prowajder = Nazwa();
-            var s = new Dictionary<string, string>();
-            s.Add("Pole nazwa w towarze", "0");
-            s.Add("Dowolny atrybut - zdefiniowany w konfiguracji w ustawieniu 'ATRYBUT Z KTOREGO SA POBIERANE NAZWY TOWARÓW' ", "1");
-            return s;
+            return new Dictionary<string, string>(0);
         }
 
         public List<UserControl> PobierzTabyKonfiguracja(){Konfiguracja.Prowajder = Nazwa();
