@@ -18,7 +18,6 @@ namespace Solex
             this.edytor = edytor;
             etykieta.AutoSize = true;
             etykieta.Location = new Point(0, 4);
-            edytor.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             Controls.Add(etykieta);
             Controls.Add(edytor);
             Height = 23;
@@ -34,18 +33,14 @@ namespace Solex
         public int CustomWidth
         {
             get { return edytor.Width; }
-            set { edytor.Width = value; UkladEdytora(); }
+            set { edytor.Width = value; }
         }
 
-        protected override void OnResize(System.EventArgs e)
+        /// <summary>The editor lies at the right edge, as high as the control (a text box and a combo keep their own height).</summary>
+        protected override void OnLayout(LayoutEventArgs e)
         {
-            base.OnResize(e);
-            UkladEdytora();
-        }
-
-        private void UkladEdytora()
-        {
-            edytor.Location = new Point(System.Math.Max(Width - edytor.Width, 0), 0);
+            base.OnLayout(e);
+            edytor.Bounds = new Rectangle(System.Math.Max(ClientSize.Width - edytor.Width, 0), 0, edytor.Width, ClientSize.Height);
         }
     }
 }
