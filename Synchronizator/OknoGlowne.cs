@@ -107,6 +107,7 @@ namespace SynchronizatorECommerce2Ksiegowy
                 Testowanie testowanie = new Testowanie();
                 bool wynik = zakladka.TestujCechyIPola(testowanie);
                 Log.Tip(string.Format("Test {0}: {1} {2}", zakladka.NazwaProvidera(), wynik ? "OK" : "błąd", testowanie.Log));
+                if (wynik) zakladka.PrzeładujFormatke();
             }
         }
     }

@@ -168,6 +168,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TestujWOknieBezRestartuWczytujeJednostkiIUkrywaOstrzezenie()
+        {
+            Profil("zle");
+            using (var okno = new OknoGlowne())
+            {
+                okno.Show();
+                Control Kontrolka(string nazwa) { return okno.Controls.Find(nazwa, true).Single(); }
+                Assert.True(Kontrolka("BrakPolaczenia").Visible);
+                ((CustomTextBox)Kontrolka("iStoreSklep_FTPHaslo")).TextBox = "haslo";
+                okno.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Testuj").PerformClick();
+                Assert.Equal(2, ((CustomComboBox)Kontrolka("iStoreSklep_DomyslnaJednostkaMiary")).Count());
+                Assert.False(Kontrolka("BrakPolaczenia").Visible);
+                Log.Lista = null;
+                Log.Pasek = null;
+            }
+        }
+
+        [Fact]
         public void TowarBezCenyVatKategoriiLubProducentaNieTrafiaNaSklep()
         {
             string profil = Profil();
