@@ -31,11 +31,11 @@ namespace EnovaProvider
             // The fields inside the group boxes are visited too; an empty required field fails the test.
             bool poprawne = true;
             foreach (Control grupa in this.Controls)
-            foreach (Control control in grupa.Controls.Cast<Control>().Concat(new[] { grupa }))
+            foreach (CustomTextBox pole in grupa.Controls.Cast<Control>().Concat(new[] { grupa }).OfType<CustomTextBox>())
             {
-                if (control is CustomTextBox && !(control as CustomTextBox).Validate())
+                if (!pole.Validate())
                 {
-                    testowanie.Log += "Uzupełnij pole: " + (control as CustomTextBox).Label + ". ";
+                    testowanie.Log += "Uzupełnij pole: " + pole.Label + ". ";
                     poprawne = false;
                 }
             }
