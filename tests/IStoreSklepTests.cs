@@ -57,13 +57,17 @@ namespace Tests
             Konfiguracja.Prowajder = "Hurtownia";
             Directory.CreateDirectory(profil + "hurtownia_zdjecia");
             using (var zdjecie = new Bitmap(2, 2)) zdjecie.Save(profil + "hurtownia_zdjecia/t1.png", ImageFormat.Png);
+            using (var zdjecie = new Bitmap(3, 3)) zdjecie.Save(profil + "hurtownia_zdjecia/ks.png", ImageFormat.Png);
             var talerz = Towar(1, "T1", "Talerz", "Dom/ Jadalnia;Ogród", 24.6m, "NowaFirma", "Kolor=Zielony");
             talerz.Zdjęcia.Add("T1.png");
+            talerz.CenaPromocyjnaBrutto = 20m;
+            talerz.CenaPromocyjnaNetto = 16.26m;
             var kubek = Towar(0, "K1", "Kubek", "Dom / Kuchnia", 15m, "FIRMA");
             kubek.StanDostepnyTowaru = 0;
             var s = Towar(5, "KS-S", "Koszulka S", "Odzież", 50m, "Firma", "Rozmiar=S");
             var m = Towar(6, "KS-M", "Koszulka M", "Odzież", 50m, "Firma", "Rozmiar=M");
             s.Rodzina = m.Rodzina = "Koszulka";
+            s.Zdjęcia.Add("KS.png");
             Helpers.ZapiszTowary(new List<Towar> { talerz, kubek, s, m }, profil + "towary.xml");
             ISklep sklep = Program.ProviderSklepowy;
             sklep.ZaimportujDużąPaczkęNaSklepie(sklep.ITranslacjaDuzaPaczka());
@@ -95,14 +99,16 @@ namespace Tests
             Assert.Equal("Koszulka", Pl(rodzina.Names));
             Assert.Equal(new[] { rozmiar.Id.Value }, rodzina.PropertiesIds);
             Assert.Equal(rozmiar.Values.Select(v => new[] { v.Id.Value }), rodzina.Variants.Select(w => w.ShopProductPropertyValueIds));
+            Assert.Single(rodzina.ImagesIds);
 
             talerz.CenaBrutto = 30m;
+            talerz.CenaPromocyjnaBrutto = talerz.CenaPromocyjnaNetto = 0m;
             Helpers.ZapiszTowary(new List<Towar> { talerz, kubek, s, m }, profil + "towary.xml");
             sklep.ZaimportujDużąPaczkęNaSklepie(sklep.ITranslacjaDuzaPaczka());
             DaneSklepu po = Sklep();
             Assert.Equal(new[] { 23, t1.Id.Value, rodzina.Id.Value }, po.Products.Select(p => p.Id.Value).OrderBy(i => i));
-            Assert.Equal(30f, po.Products.Single(p => p.Id == t1.Id).Brutto);
-            Assert.Equal(new[] { d.Categories.Count, d.Producers.Count, d.Properties.Count, 1 }, new[] { po.Categories.Count, po.Producers.Count, po.Properties.Count, po.Images.Count });
+            Assert.Equal(new object[] { 30f, false }, new object[] { po.Products.Single(p => p.Id == t1.Id).Brutto, po.Products.Single(p => p.Id == t1.Id).Promotion });
+            Assert.Equal(new[] { d.Categories.Count, d.Producers.Count, d.Properties.Count, 2 }, new[] { po.Categories.Count, po.Producers.Count, po.Properties.Count, po.Images.Count });
         }
 
         [Fact]
@@ -124,10 +130,22 @@ namespace Tests
         public void ZamowieniaTrafiajaDoPlikuIPotwierdzoneMajaStatus2()
         {
             string profil = Profil();
+            // Order 31 from a customer abroad, with markup in the text and no Polish name for its delivery; 11 more follow it.
+            XElement dane = XElement.Load(plikSklepu), z31 = dane.Element("Orders").Elements("Order").Last();
+            z31.Element("Comments").Value = "Zadzwoń ]]> <b> &";
+            z31.Element("Client").Element("Nip").Value = "<PL> &";
+            z31.Element("Client").Element("ContactAddress").Element("CountrySymbol").Value = "de";
+            z31.Element("DeliveryCompany").Element("Name").Element("TranslationName").Element("Symbol").Value = "en";
+            var numery = new[] { "30", "31" }.Concat(Enumerable.Range(40, 11).Select(n => n.ToString())).ToArray();
+            foreach (string numer in numery.Skip(2))
+                dane.Element("Orders").Add(new XElement(z31.Name, z31.Elements().Select(e => e.Name == "Id" ? new XElement("Id", numer) : new XElement(e))));
+            dane.Save(plikSklepu);
             ISklep sklep = Program.ProviderSklepowy;
             sklep.PobierzZamowienia();
             XElement[] zamowienia = XDocument.Load(profil + "zamowienia.xml").Root.Elements("zamowienie").ToArray();
-            Assert.Equal(new[] { "30", "31" }, zamowienia.Select(z => (string)z.Element("numer")));
+            Assert.Equal(numery, zamowienia.Select(z => (string)z.Element("numer")));
+            Assert.Equal(new[] { "<PL> &", "de", "Zadzwoń ]]> <b> &", "" }, new[] { (string)zamowienia[1].Element("klient").Element("nip"),
+                (string)zamowienia[1].Element("klient").Element("panstwo"), (string)zamowienia[1].Element("uwagi"), (string)zamowienia[1].Element("wysylka").Element("nazwa") });
             XElement z30 = zamowienia[0];
             Assert.Equal(new[] { "Jan Kowalski", "Polna 1", "Warszawa", "5260001246", "Kurier", "Przelew", "Proszę o szybką wysyłkę" },
                 new[] { "imie_nazwisko", "adres", "miasto", "nip" }.Select(e => (string)z30.Element("klient").Element(e))
@@ -138,11 +156,11 @@ namespace Tests
                 (string)pozycja.Element("pola_wlasne").Element("pole").Element("wartosc") });
 
             Assert.Equal("", sklep.AdresPotwierdzeniaZamowienia("30"));
-            Assert.Equal(new[] { 15, 14 }, Sklep().Orders.Select(o => o.StatusId));
+            Assert.Equal(new[] { 15 }.Concat(Enumerable.Repeat(14, 12)), Sklep().Orders.Select(o => o.StatusId));
 
             Konfiguracja.OstatnieZaimportowaneZamowienie = 30;
             sklep.PobierzZamowienia();
-            Assert.Equal(new[] { "31" }, XDocument.Load(profil + "zamowienia.xml").Root.Elements("zamowienie").Select(z => (string)z.Element("numer")));
+            Assert.Equal(numery.Skip(1), XDocument.Load(profil + "zamowienia.xml").Root.Elements("zamowienie").Select(z => (string)z.Element("numer")));
             Assert.Equal(new[] { "Kurier", "Odbiór osobisty" }, sklep.PobierzDostawy());
             Assert.Equal(new[] { "Przelew", "Pobranie" }, sklep.PobierzPlatnosci());
             Assert.Equal(new[] { "Dom", "Dom / Kuchnia" }, sklep.PobierzListeKateogrii());

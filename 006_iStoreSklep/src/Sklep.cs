@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using SynchronizatorECommerce2Ksiegowy;
 using System.IO;
 using System.Linq;
+using System.Security;
 using iStoreSklep.test;
 
 namespace iStoreSklep
@@ -418,6 +419,8 @@ namespace iStoreSklep
                     int idTowar = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, taxId, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
                     if (idTowar > 0)
                     {
+                        if (produkt.ID != null)
+                            TabelaIdentyfikatorowHelpers.DodajIdentyfikator((int)produkt.ID, idTowar, produkt.Provider);
                         produkt.IDSklepu = idTowar;
                         // The rename makes this row match the towarWzorzec lookup below, which
                         // compares NazwaTowaru with the family name.
@@ -429,11 +432,12 @@ namespace iStoreSklep
                         Log.Tip(String.Format("Towar o symbolu {0} nie został dodany poprawnie", produkt.Symbol));
                 }
                 // When the family was created in this run, the freshly added shop product is read
-                // back, so that its variants can be saved against it.
+                // back, so that its variants can be saved against it, and joins the list that the
+                // photo pass searches.
                 Towar towarWzorzec = dodaneProdukty.FirstOrDefault(a => a.CenaBrutto == produktrodziny.CenaBrutto && a.NazwaTowaru == produktrodziny.Rodzina);
                 if (towarWzorzec != null)
                     if (towarWzorzec.IDSklepu != null)
-                        rodzinaNaSklepie = iStoreLib.GetProduct((int)towarWzorzec.IDSklepu);
+                        prods.Add(rodzinaNaSklepie = iStoreLib.GetProduct((int)towarWzorzec.IDSklepu));
 
                 // Variants are written only when the family product exists, either found earlier
                 // or just created. Families that failed to be created are only counted.
@@ -643,10 +647,9 @@ namespace iStoreSklep
                 // This uses the current culture, so the decimal separator depends on the machine's
                 // regional settings.
                 string deliveryPrice = deliveryPriceDec.ToString();
-                // FirstOrDefault is followed by .Name, so an order whose delivery or payment has
-                // no name in the chosen language throws a NullReferenceException.
-                string deliveryCompany = order.DeliveryCompany.Name.FirstOrDefault(a => a.Symbol == symbolJęzyka).Name;
-                string paymentMethod = order.PaymentServiceType.Names.FirstOrDefault(a => a.Symbol == symbolJęzyka).Name;
+                // A delivery or payment with no name in the chosen language is written empty.
+                string deliveryCompany = order.DeliveryCompany.Name.FirstOrDefault(a => a.Symbol == symbolJęzyka)?.Name;
+                string paymentMethod = order.PaymentServiceType.Names.FirstOrDefault(a => a.Symbol == symbolJęzyka)?.Name;
 
                 result += String.Format("\r\n        <zamowienie>" +
                 "\r\n\t\t\t\t<numer>{0}</numer>" +
@@ -673,13 +676,21 @@ namespace iStoreSklep
                 "\r\n\t\t\t\t<platnosc_nazwa>{15}</platnosc_nazwa>" +
                 "\r\n\t\t\t\t<uwagi><![CDATA[{16}]]></uwagi>" +
                 "\r\n                <typ_dokumentu><![CDATA[]]></typ_dokumentu>" +
-                "\r\n    </zamowienie>", order.Id, order.Brutto, order.Netto, "", order.Client.Nip, order.Client.ContactAddress.FirstName + " " + order.Client.ContactAddress.LastName,
-               order.Client.ContactAddress.Street, order.Client.ContactAddress.Postcode, order.Client.ContactAddress.City, order.Client.ContactAddress.CountrySymbol == symbolJęzyka ? order.Client.ContactAddress.CountrySymbol : "",
-               order.Client.Email, products, "", deliveryPrice, deliveryCompany, paymentMethod, order.Comments, "", order.Client.Phone
+                "\r\n    </zamowienie>", order.Id, order.Brutto, order.Netto, "", SecurityElement.Escape(order.Client.Nip), Cdata(order.Client.ContactAddress.FirstName + " " + order.Client.ContactAddress.LastName),
+               Cdata(order.Client.ContactAddress.Street), Cdata(order.Client.ContactAddress.Postcode), Cdata(order.Client.ContactAddress.City), Cdata(order.Client.ContactAddress.CountrySymbol),
+               Cdata(order.Client.Email), products, "", deliveryPrice, Cdata(deliveryCompany), SecurityElement.Escape(paymentMethod), Cdata(order.Comments), "", Cdata(order.Client.Phone)
                     );
             }
             result += "</zamowienia>";
             File.WriteAllText(Konfiguracja.KatalogWybranegoProfilu + "zamowienia.xml", result);
+        }
+
+        /// <summary>
+        /// The customer's text for a CDATA section: a "]]>" in it is split across two sections.
+        /// </summary>
+        private static string Cdata(string tekst)
+        {
+            return tekst == null ? null : tekst.Replace("]]>", "]]]]><![CDATA[>");
         }
 
         /// <summary>

@@ -261,16 +261,17 @@ namespace iStoreSklep
                 var res = API.doImage(Klucz, new test.Image() { Data = zdjecieBase64, Main = główne }, idTowaru);
                 return res;
             }
-            catch
+            catch (Exception e)
             {
-                // Any failure is swallowed and reported as 0, so 0 means "photo not added".
+                // Any failure is logged and reported as 0, so 0 means "photo not added".
+                Log.Error(String.Format("Nie udało się dodać zdjęcia do towaru o ID {0} z powodu błędu: {1}", idTowaru, e.Message), e);
                 return 0;
             }
         }
         private static string ZnajdzSciezke(String nazwaPliku)
         {
             // Lookup order: the profile folder, then the provider's "<name>_zdjecia" subfolder,
-            // then any known file whose path ends with the name. The first hit wins.
+            // then any known file whose path ends with a separator and the name. The first hit wins.
             if (System.IO.File.Exists(KatalogWybranegoProfilu + nazwaPliku))
             {
                 return KatalogWybranegoProfilu + nazwaPliku;
@@ -279,9 +280,9 @@ namespace iStoreSklep
             {
                 return KatalogWybranegoProfilu + Program.Providerzy[Prowajder].Nazwa().ToLower() + "_zdjecia\\" + nazwaPliku;
             }
-            else if (Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(nazwaPliku)) != null)
+            else if (Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(System.IO.Path.DirectorySeparatorChar + nazwaPliku)) != null)
             {
-                return Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(nazwaPliku));
+                return Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(System.IO.Path.DirectorySeparatorChar + nazwaPliku));
             }
             // Second pass with underscores turned into spaces, for example "foto_1.jpg" becomes
             // "foto 1.jpg". It uses the same lookup order as the first pass.
@@ -294,9 +295,9 @@ namespace iStoreSklep
             {
                 return KatalogWybranegoProfilu + Program.Providerzy[Prowajder].Nazwa().ToLower() + "_zdjecia\\" + nazwaPliku;
             }
-            else if (Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(nazwaPliku)) != null)
+            else if (Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(System.IO.Path.DirectorySeparatorChar + nazwaPliku)) != null)
             {
-                return Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(nazwaPliku));
+                return Helpers.ListaPlikow.FirstOrDefault(a => a.EndsWith(System.IO.Path.DirectorySeparatorChar + nazwaPliku));
             }
 
             // An empty string means not found. EncodeTo64 depends on this value.
@@ -559,12 +560,16 @@ namespace iStoreSklep
             product.Producer = producent;
             product.PropertiesIds = listaCech.ToArray();
             // Unlike addProduct, both promotional prices must be positive here. When they are not,
-            // the earlier promotion state is left unchanged.
+            // the promotion is switched off.
             if (towar.CenaPromocyjnaBrutto > 0 && towar.CenaPromocyjnaNetto > 0)
             {
                 product.Promotion = true;
                 product.PromotionBrutto = (float)towar.CenaPromocyjnaBrutto;
                 product.PromotionNetto = (float)towar.CenaPromocyjnaNetto;
+            }
+            else
+            {
+                product.Promotion = false;
             }
             //dane wariantu
             var variant = new ProductVariant();
@@ -769,10 +774,16 @@ namespace iStoreSklep
 
         public static List<Order> getOrdersFromDate(string dataod, int idOstatniegoZamowienia)
         {
-            // Reads only one page of at most 10 IDs, starting at position 1, for the range from
-            // dataod to today.
-            var zamowienia = API.getOrders(Klucz, dataod, System.DateTime.Now.ToShortDateString(),1,10);
-            List<Order> returnOrders = new List<Order>(zamowienia.Length);
+            // Reads the IDs for the range from dataod to today a page of 10 at a time, until a page
+            // comes back short.
+            List<int> zamowienia = new List<int>();
+            int[] strona;
+            do
+            {
+                strona = API.getOrders(Klucz, dataod, System.DateTime.Now.ToShortDateString(), zamowienia.Count + 1, 10);
+                zamowienia.AddRange(strona);
+            } while (strona.Length == 10);
+            List<Order> returnOrders = new List<Order>(zamowienia.Count);
             foreach (int id in zamowienia)
             {
                 // The comparison is strict, so the last order already handled is never returned
