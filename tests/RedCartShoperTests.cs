@@ -40,6 +40,11 @@ namespace Tests
             Assert.Equal(new object[] { 501, new DateTime(2024, 3, 1, 12, 30, 0), 123.45m, 15m, "Kowalski", "Łódź" },
                 new object[] { z.order_id, z.date, z.sum, z.shipping_cost, z.billingAddress.lastname, z.billingAddress.city });
             Assert.Equal(new[] { "K1 2 10,50", "T2 1 87,45" }, z.products.Select(p => p.code + " " + p.quantity + " " + p.price));
+            // Where the culture's decimal mark is a dot, amounts read the same; a currency rate keeps its fraction.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            var en = new Zamówienia(Obiekt("{'sum':'123.45','currency_rate':'4.25','products':[{'price':'10.50'}]}"));
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+            Assert.Equal(new[] { 123.45m, 4.25m, 10.50m }, new[] { en.sum, en.currency_rate, en.products.Single().price });
 
             var lista = ((object[])Json(@"[{'category_id':1,'translations':{'pl_PL':{'name':'Kuchnia'}}},{'category_id':2,'translations':{'pl_PL':{'name':'Kubki'}}},
                 {'category_id':3,'translations':{'pl_PL':{'name':'Talerze'}}}]")).Select(k => new Kategorie((Dictionary<string, object>)k)).ToList();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace RedCartSklep.Orders
 {
@@ -71,7 +72,7 @@ namespace RedCartSklep.Orders
         {
             get; set;
         }
-	    public int currency_rate
+	    public decimal currency_rate
         {
             get; set;
         }
@@ -114,10 +115,8 @@ namespace RedCartSklep.Orders
         }
 
         /// <summary>
-        /// Decimal amounts swap "." for "," before Convert.ToDecimal, which uses the current
-        /// culture. Under a culture with a comma separator "12.50" becomes "12,50" and reads as
-        /// 12.50; under a culture with a dot separator the comma can be read as a group separator,
-        /// giving 1250.
+        /// Decimal amounts are read with a dot as the decimal separator, whatever the current
+        /// culture: "12.50" reads as 12.50.
         /// </summary>
         public Zamówienia(Dictionary<string, object> o)
         {
@@ -140,7 +139,7 @@ namespace RedCartSklep.Orders
             }
             if (o.ContainsKey("sum"))
             {
-                this.sum = Convert.ToDecimal(o["sum"].ToString().Replace(".", ","));
+                this.sum = Convert.ToDecimal(o["sum"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("payment_id"))
             {
@@ -156,7 +155,7 @@ namespace RedCartSklep.Orders
             }
             if (o.ContainsKey("shipping_cost"))
             {
-                this.shipping_cost = Convert.ToDecimal(o["shipping_cost"].ToString().Replace(".", ","));
+                this.shipping_cost = Convert.ToDecimal(o["shipping_cost"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("email"))
             {
@@ -184,13 +183,11 @@ namespace RedCartSklep.Orders
             }
             if (o.ContainsKey("currency_rate"))
             {
-                // Stored as int, so a fractional rate such as "4.25" throws here instead of being
-                // rounded.
-                this.currency_rate = Convert.ToInt32(o["currency_rate"]);
+                this.currency_rate = Convert.ToDecimal(o["currency_rate"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("paid"))
             {
-                this.paid = Convert.ToDecimal(o["paid"].ToString().Replace(".", ","));
+                this.paid = Convert.ToDecimal(o["paid"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("ip_address"))
             {
@@ -198,7 +195,7 @@ namespace RedCartSklep.Orders
             }
             if (o.ContainsKey("shipping_vat_value"))
             {
-                this.shipping_vat_value = Convert.ToDecimal(o["shipping_vat_value"].ToString().Replace(".", ","));
+                this.shipping_vat_value = Convert.ToDecimal(o["shipping_vat_value"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("code_id"))
             {
@@ -440,8 +437,7 @@ namespace RedCartSklep.Orders
 
         /// <summary>
         /// quantity is read as an int, so a fractional amount such as "1.5" throws. Decimal fields
-        /// use the same dot-to-comma swap as Zamówienia, and so depend on the current culture in
-        /// the same way.
+        /// are read with a dot, as in Zamówienia.
         /// </summary>
         public Towar(Dictionary<string, object> o)
         {
@@ -467,19 +463,19 @@ namespace RedCartSklep.Orders
             }
             if (o.ContainsKey("price"))
             {
-                this.price = Convert.ToDecimal(o["price"].ToString().Replace(".", ","));
+                this.price = Convert.ToDecimal(o["price"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("discount_perc"))
             {
-                this.discount_perc = Convert.ToDecimal(o["discount_perc"].ToString().Replace(".", ","));
+                this.discount_perc = Convert.ToDecimal(o["discount_perc"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("tax_value"))
             {
-                this.tax_value = Convert.ToDecimal(o["tax_value"].ToString().Replace(".",","));
+                this.tax_value = Convert.ToDecimal(o["tax_value"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("weight"))
             {
-                this.weight = Convert.ToDecimal(o["weight"].ToString().Replace(".", ","));
+                this.weight = Convert.ToDecimal(o["weight"], CultureInfo.InvariantCulture);
             }
             if (o.ContainsKey("name"))
             {
