@@ -58,13 +58,14 @@ namespace Tests
             string profil = NowyProfil("<Enova_NazwaPolaKategorii>Kategoria;Grupa</Enova_NazwaPolaKategorii><Enova_NazwaProduktowNaSklep>1</Enova_NazwaProduktowNaSklep>"
                 + "<Enova_AtrybutNazwaNaSklep>NazwaSklep</Enova_AtrybutNazwaNaSklep><Enova_StanMinimalny>2</Enova_StanMinimalny>"
                 + "<Enova_NazwaPolaProducent>Producent</Enova_NazwaPolaProducent><Enova_PolaWlasneIRozszerzone>Kolor</Enova_PolaWlasneIRozszerzone>");
+            File.WriteAllText(profil + "Firma.xml", File.ReadAllText(profil + "Firma.xml").Replace(">Ćmielów<", ">Ćmielów &amp; Syn<"));
 
             Enova.SaveFullXML(profil + "towary.xml");
             List<Towar> towary = Helpers.ListaTowarowXML();
             // LYZ3 has a zero price, NOZ4 and TRANSPORT no category.
             Assert.Equal(new[] { "KUB1", "TAL2" }, towary.Select(t => t.Symbol));
             Towar kubek = towary[0], talerz = towary[1];
-            Assert.Equal(new object[] { 1, "Kubek biały 300 ml", "KategoriaKuchnia", 3m, 10m, 12.3m, 23m, "Kubek porcelanowy", 0.3m, "szt", "Ćmielów", "5901234123457", "Enova" },
+            Assert.Equal(new object[] { 1, "Kubek biały 300 ml", "KategoriaKuchnia", 3m, 10m, 12.3m, 23m, "Kubek porcelanowy", 0.3m, "szt", "Ćmielów & Syn", "5901234123457", "Enova" },
                 new object[] { kubek.ID, kubek.NazwaTowaru, kubek.NazwaGrupy, kubek.StanDostepnyTowaru, kubek.CenaNetto, kubek.CenaBrutto, kubek.StawkaVAT, kubek.Opis, kubek.Masa, kubek.JednostkaMiary, kubek.ProducentNazwa, kubek.PodstawowyKodKreskowy, kubek.Provider });
             Assert.Equal(new[] { new KeyValuePair<string, string>("Kolor", "biały") }, kubek.PolaWlasne);
             // No name attribute: the name field; stock 1 less minimum 2 is 0.

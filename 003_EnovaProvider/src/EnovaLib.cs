@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using Soneta.Business;
 using Soneta.Towary;
 using Towar = Soneta.Towary.Towar;
@@ -126,8 +127,8 @@ namespace EnovaProvider
                 FileStream plik = System.IO.File.Create(nazwaPliku);
                 StreamWriter plikStrumien = new StreamWriter(plik);
 
-                // The opening <produkty> tag written here is closed only after the loop, so the
-                // file is well-formed only once the loop has finished.
+                // The opening <produkty> tag written here is closed in the finally block below, after
+                // the loop or when a product throws.
                 plikStrumien.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<produkty>");
                 Log.Tip("Lista towarów do eksportu zawiera: " + towArr.Count + " towarów");
                 int indeks = 0;
@@ -135,101 +136,107 @@ namespace EnovaProvider
                 towArr.LoadingRowsCount = 350;
                 var stankalk = new StanMagazynuWorker();
 
-                foreach (Towar towar in towArr)
+                // The file is closed whatever a product throws, as in the full export.
+                try
                 {
-                    // Products with a zero net price are skipped, but the progress counter still
-                    // advances so the status bar reaches its end.
-                    if (((TowaryModule.TowarRow)towar).Ceny[cena].Netto == 0)
+                    foreach (Towar towar in towArr)
                     {
-                        Log.StatusPerformStep(++indeks);
-                        continue;
-                    }
+                        // Products with a zero net price are skipped, but the progress counter still
+                        // advances so the status bar reaches its end.
+                        if (((TowaryModule.TowarRow)towar).Ceny[cena].Netto == 0)
+                        {
+                            Log.StatusPerformStep(++indeks);
+                            continue;
+                        }
 
-                    string nazwaKategorii = "";
-                    try
-                    {
-                        if (!string.IsNullOrEmpty(Konfiguracja.NazwaPolaKategorii))
-                            foreach (var pole in Konfiguracja.NazwaPolaKategorii.ToString().Split(';'))
-                            {
-                                // The first configured field with a non-empty value wins. When
-                                // more than one field is configured, the field name is put in
-                                // front of the value. For example, with "Kat;Grupa", an empty Kat
-                                // and Grupa = "Buty", the category becomes "GrupaButy".
-                                nazwaKategorii = PobierzCecheTowaru(towar, pole);
-                                if (nazwaKategorii != "")
+                        string nazwaKategorii = "";
+                        try
+                        {
+                            if (!string.IsNullOrEmpty(Konfiguracja.NazwaPolaKategorii))
+                                foreach (var pole in Konfiguracja.NazwaPolaKategorii.ToString().Split(';'))
                                 {
-                                    if (Konfiguracja.NazwaPolaKategorii.ToString().Split(';').Count() > 1) // jeżeli mamy podane więcej niż jedno pole to je łączymy
-                                        nazwaKategorii = pole + nazwaKategorii;
-                                    break;
+                                    // The first configured field with a non-empty value wins. When
+                                    // more than one field is configured, the field name is put in
+                                    // front of the value. For example, with "Kat;Grupa", an empty Kat
+                                    // and Grupa = "Buty", the category becomes "GrupaButy".
+                                    nazwaKategorii = PobierzCecheTowaru(towar, pole);
+                                    if (nazwaKategorii != "")
+                                    {
+                                        if (Konfiguracja.NazwaPolaKategorii.ToString().Split(';').Count() > 1) // jeżeli mamy podane więcej niż jedno pole to je łączymy
+                                            nazwaKategorii = pole + nazwaKategorii;
+                                        break;
+                                    }
                                 }
-                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("Błąd pobierania kategorii towaru", ex);
+                            throw;
+                        }
+
+                        // A product without a category is not written to the file at all.
+                        if (string.IsNullOrEmpty(nazwaKategorii))
+                        {
+                            Log.StatusPerformStep(++indeks);
+                            continue;
+                        }
+
+                        stankalk.Towar = towar;
+                        // Stock is the total for the single warehouse loaded above, not across all
+                        // warehouses.
+                        var stan = stankalk.WgMagazynu[magazyn].StanRazem;
+                        string stanStr = Math.Max(stan.Value - Konfiguracja.StanMinimalny, 0).ToString();
+
+                        string nazwa = ((TowaryModule.TowarRow)towar).Nazwa;
+                        if (Konfiguracja.NazwaTowarowNaSklep == "1" && !string.IsNullOrEmpty(Konfiguracja.AtrybutZKtoregoPobieracNazweTowaru))
+                        {
+                            string nazwa1 = PobierzCecheTowaru(towar, Konfiguracja.AtrybutZKtoregoPobieracNazweTowaru);
+                            if (!string.IsNullOrEmpty(nazwa1))
+                                nazwa = nazwa1;
+                        }
+
+                        string iloscPrevious = "";
+
+                        plikStrumien.WriteLine(string.Format("\t<produkt>\n" +
+                            "\t\t<id>{0}</id>\n" +
+                            "\t\t<indeks><![CDATA[{1}]]></indeks>\n" +
+                            "\t\t<ilosc>{2}</ilosc>\n" +
+                            "\t\t<cena_netto>{3}</cena_netto>\n" +
+                            "\t\t<cena_brutto>{4}</cena_brutto>\n" +
+                            "\t\t{6}\n" +
+                            "\t\t<nazwa><![CDATA[{5}]]></nazwa>\n" +
+                            "\t<provider>{7}</provider>\n" +
+                            "\t{8}</produkt>"
+                            , towar.ID //0
+                            , towar.Kod //1
+                            , stanStr //2
+                            , ((TowaryModule.TowarRow)towar).Ceny[cena].Netto.Value //3
+                            , ((TowaryModule.TowarRow)towar).Ceny[cena].Brutto.Value //4
+                            , nazwa //5
+                            , "" //6
+                            , Konfiguracja.Prowajder //7
+                            , iloscPrevious//8
+                            ));
+                        indeks++;
+                        Log.StatusPerformStep(indeks);
+                        // Every 350 products the UI message queue is pumped, so the form keeps
+                        // responding during a long export.
+                        if (indeks % 350 == 0)
+                        {
+                            Log.Tip("Wyliczono towarów: " + indeks);
+                            Program.doEvents();
+                        }
+
                     }
-                    catch (Exception ex)
-                    {
-                        Log.Error("Błąd pobierania kategorii towaru", ex);
-                        throw;
-                    }
-
-                    // A product without a category is not written to the file at all.
-                    if (string.IsNullOrEmpty(nazwaKategorii))
-                    {
-                        Log.StatusPerformStep(++indeks);
-                        continue;
-                    }
-
-                    stankalk.Towar = towar;
-                    // Stock is the total for the single warehouse loaded above, not across all
-                    // warehouses.
-                    var stan = stankalk.WgMagazynu[magazyn].StanRazem;
-                    string stanStr = Math.Max(stan.Value - Konfiguracja.StanMinimalny, 0).ToString();
-
-                    string nazwa = ((TowaryModule.TowarRow)towar).Nazwa;
-                    if (Konfiguracja.NazwaTowarowNaSklep == "1" && !string.IsNullOrEmpty(Konfiguracja.AtrybutZKtoregoPobieracNazweTowaru))
-                    {
-                        string nazwa1 = PobierzCecheTowaru(towar, Konfiguracja.AtrybutZKtoregoPobieracNazweTowaru);
-                        if (!string.IsNullOrEmpty(nazwa1))
-                            nazwa = nazwa1;
-                    }
-
-                    string iloscPrevious = "";
-
-                    plikStrumien.WriteLine(string.Format("\t<produkt>\n" +
-                        "\t\t<id>{0}</id>\n" +
-                        "\t\t<indeks><![CDATA[{1}]]></indeks>\n" +
-                        "\t\t<ilosc>{2}</ilosc>\n" +
-                        "\t\t<cena_netto>{3}</cena_netto>\n" +
-                        "\t\t<cena_brutto>{4}</cena_brutto>\n" +
-                        "\t\t{6}\n" +
-                        "\t\t<nazwa><![CDATA[{5}]]></nazwa>\n" +
-                        "\t<provider>{7}</provider>\n" +
-                        "\t{8}</produkt>"
-                        , towar.ID //0
-                        , towar.Kod //1
-                        , stanStr //2
-                        , ((TowaryModule.TowarRow)towar).Ceny[cena].Netto.Value //3
-                        , ((TowaryModule.TowarRow)towar).Ceny[cena].Brutto.Value //4
-                        , nazwa //5
-                        , "" //6
-                        , Konfiguracja.Prowajder //7
-                        , iloscPrevious//8
-                        ));
-                    indeks++;
-                    Log.StatusPerformStep(indeks);
-                    // Every 350 products the UI message queue is pumped, so the form keeps
-                    // responding during a long export.
-                    if (indeks % 350 == 0)
-                    {
-                        Log.Tip("Wyliczono towarów: " + indeks);
-                        Program.doEvents();
-                    }
-
                 }
-
-                plikStrumien.WriteLine("</produkty>");
-                plikStrumien.Flush();
-                plikStrumien.Close();
-                plik.Close();
-                Log.Tip("Zapisanie i zamkniecie pliku towaryMaly.xml");
+                finally
+                {
+                    plikStrumien.WriteLine("</produkty>");
+                    plikStrumien.Flush();
+                    plikStrumien.Close();
+                    plik.Close();
+                    Log.Tip("Zapisanie i zamkniecie pliku towaryMaly.xml");
+                }
             }
         }
 
@@ -478,7 +485,7 @@ namespace EnovaProvider
                         , rodzina //11
                         , producent //12
                         , "" //13
-                        , producent //14
+                        , SecurityElement.Escape(producent) //14
                         , polaWlasneXmlek //15
                         , towar.EAN //16
                         , producentID == 0 ? "" : producentID.ToString() //17

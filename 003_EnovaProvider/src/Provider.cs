@@ -46,14 +46,13 @@ namespace EnovaProvider{
         }
         /// <summary>
         /// Reading the tax number is enough to show the connection works. The program is then shut
-        /// down, so the test leaves nothing running.
+        /// down, also when the reading fails, so the test leaves nothing running.
         /// </summary>
         public void TestujKonfiguracjeBazaDanych(){
             try{
                 Konfiguracja.Prowajder = Nazwa();
                 EnovaLib.PobierzNIPFirm();
-                EnovaLib.KillProogram();
-            }catch{throw;}
+            }finally{EnovaLib.KillProogram();}
         }
         public void TestujKonfiguracjeSystemKsiegowy()
         {
@@ -61,9 +60,8 @@ namespace EnovaProvider{
             {
                 Konfiguracja.Prowajder = Nazwa();
                 EnovaLib.PobierzNIPFirm();
-                EnovaLib.KillProogram();
             }
-            catch { throw; }
+            finally { EnovaLib.KillProogram(); }
         }
         /// <summary>
         /// Always throws, so callers must be ready to handle the exception.

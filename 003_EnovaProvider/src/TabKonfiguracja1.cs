@@ -128,11 +128,9 @@ namespace EnovaProvider
 
         private void Enova_PrzeglądajKatalog_Click(object sender, EventArgs e)
         {
-            folderBrowserDialog1.ShowDialog();
-            
-            // Only an existing folder replaces the path field, so an empty selection leaves the
-            // field unchanged.
-            if (System.IO.Directory.Exists(folderBrowserDialog1.SelectedPath))
+            // Only an existing folder chosen with OK replaces the path field, so a cancel or an
+            // empty selection leaves the field unchanged.
+            if (folderBrowserDialog1.ShowDialog() == DialogResult.OK && System.IO.Directory.Exists(folderBrowserDialog1.SelectedPath))
             {
                 Enova_Katalog.TextBox = folderBrowserDialog1.SelectedPath;
             }
