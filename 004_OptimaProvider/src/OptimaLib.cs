@@ -389,11 +389,12 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                 File.Delete(nazwaPliku);
             }
             catch { }
-            FileStream strumien = File.Create(nazwaPliku);
-            StreamWriter plik = new StreamWriter(strumien);
             var produkty = GetTowary();
 
             var producenci = GetProducenci();
+            // The file is opened once the products are read, so a failing read leaves none open.
+            FileStream strumien = File.Create(nazwaPliku);
+            StreamWriter plik = new StreamWriter(strumien);
 
             plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + "\n" + "<produkty>");
 
@@ -575,13 +576,13 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                 }
                 SqlConnection con = new SqlConnection(OptimaConnectionString);
                 con.Open();
-                SqlCommand cmd = new SqlCommand(string.Format(@" select a.twa_twAid,t.Twr_NumerKat,t.Twr_Kod,glowne=1 from cdn.TwrAtrybuty a join cdn.DefAtrybuty da on a.TwA_DeAId=da.DeA_DeAId join cdn.Towary t on a.TwA_TwrId=t.Twr_TwrId where da.DeA_Kod=@symbol and a.twa_twAid<={0}  order by a.twa_twAid", id), con);
+                SqlCommand cmd = new SqlCommand(string.Format(@" select a.twa_twAid,t.Twr_NumerKat,t.Twr_Kod,glowne=1 from cdn.TwrAtrybuty a join cdn.DefAtrybuty da on a.TwA_DeAId=da.DeA_DeAId join cdn.Towary t on a.TwA_TwrId=t.Twr_TwrId where da.DeA_Kod=@symbol and a.twa_twAid>{0}  order by a.twa_twAid", id), con);
                 cmd.Parameters.AddWithValue("@symbol", kod_zdjecia);
 
                 SqlDataReader czytnik = cmd.ExecuteReader();
 
-                // Files in the folder that match no picture attribute found by the first query are
-                // deleted after the loop.
+                // The first query lists the picture attributes of all products; files in the folder
+                // that match none of them are deleted after the loop.
                 List<string> istniejaceZdjeciaNaDysku = Directory.GetFiles(sciezkaDyskowaDoZdjec).ToList();
                 while (czytnik.Read())
                 {
@@ -589,10 +590,9 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                     bool glowne = true;
 
 
-                    // When productCode equals 2 the file name uses Twr_NumerKat, otherwise
-                    // Twr_Kod. For example, code "AB/12" and attribute 345 give "AB_12_m345.jpg"
-                    // with the default delimiter.
-                    string fileName = string.Format("{0}_{1}{2}.jpg", czytnik.GetString((productCode == 2 ? 1 : 2)), glowne ? "m" : "n", idAttr);
+                    // The file name uses Twr_Kod. For example, code "AB/12" and attribute 345 give
+                    // "AB_12_m345.jpg" with the default delimiter.
+                    string fileName = string.Format("{0}_{1}{2}.jpg", czytnik.GetString(2), glowne ? "m" : "n", idAttr);
                     var del = Konfiguracja.DelimiterWNazwachZdjec ?? "_";
                     foreach (var znak in IllegalChars)
                     {
@@ -616,12 +616,13 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                     }
                 }
 
-                // The second pass writes the stored binary of each picture attribute, overwriting
-                // a file of the same name. A failing picture is logged, and the loop goes on with
-                // the next one.
+                // The second pass writes the stored binary of each picture attribute of this product,
+                // overwriting a file of the same name. A failing picture is logged, and the loop
+                // goes on with the next one.
                 cmd = new SqlCommand(string.Format("select a.twa_twAid,t.Twr_NumerKat,t.Twr_Kod,glowne=1,dane=DAB_Wartosc " +
-                    "from cdn.TwrAtrybuty a join cdn.DefAtrybuty da on a.TwA_DeAId=da.DeA_DeAId join cdn.Towary t on a.TwA_TwrId=t.Twr_TwrId join cdn.danebinarne db on db.DAB_DABID=a.TwA_DABID where da.DeA_Kod=@symbol and a.twa_twAid>{0} order by a.twa_twAid", id), con);
+                    "from cdn.TwrAtrybuty a join cdn.DefAtrybuty da on a.TwA_DeAId=da.DeA_DeAId join cdn.Towary t on a.TwA_TwrId=t.Twr_TwrId join cdn.danebinarne db on db.DAB_DABID=a.TwA_DABID where da.DeA_Kod=@symbol and a.TwA_TwrId=@towar and a.twa_twAid>{0} order by a.twa_twAid", id), con);
                 cmd.Parameters.AddWithValue("@symbol", kod_zdjecia);
+                cmd.Parameters.AddWithValue("@towar", productCode);
 
                 czytnik = cmd.ExecuteReader();
 
@@ -633,7 +634,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                         id = czytnik.GetInt32(0);
                         bool glowne = true;
 
-                        string fileName = string.Format("{0}_{1}{2}.jpg", czytnik.GetString((productCode == 2 ? 1 : 2)), glowne ? "m" : "n", id);
+                        string fileName = string.Format("{0}_{1}{2}.jpg", czytnik.GetString(2), glowne ? "m" : "n", id);
                         var del = Konfiguracja.DelimiterWNazwachZdjec ?? "_";
                         foreach (var znak in IllegalChars)
                         {
