@@ -59,7 +59,7 @@ namespace ShoperSklep
             if (słownik.ContainsKey("seo_title")) seo_title = słownik["seo_title"].ToString();
             if (słownik.ContainsKey("active")) active = Convert.ToInt32(słownik["active"]);
             if (słownik.ContainsKey("isdefaults")) isdefaults = Convert.ToInt32(słownik["isdefaults"]);
-            if (słownik.ContainsKey("pres_id")) pres_id = Convert.ToInt32(słownik["pres_id"]);
+            if (słownik.ContainsKey("pres_id")) pres_id = słownik["pres_id"] == null ? (int?)null : Convert.ToInt32(słownik["pres_id"]);
             if (słownik.ContainsKey("lang_id")) lang_id = Convert.ToInt32(słownik["lang_id"]);
             if (słownik.ContainsKey("items")) items = Convert.ToInt32(słownik["items"]);
         }

@@ -70,6 +70,7 @@ namespace ShoperSklep.Dostawy
             if (o.ContainsKey("name")) name = o["name"].ToString();
             if (o.ContainsKey("url")) url = o["url"].ToString();
             if (o.ContainsKey("description")) description = o["description"].ToString();
+            if (o.ContainsKey("pkwiu")) pkwiu = o["pkwiu"]?.ToString();
             if (o.ContainsKey("max_cost")) max_cost = Convert.ToDouble(o["max_cost"].ToString().Replace(".",System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator));
             if (o.ContainsKey("cost")) cost = Convert.ToDouble(o["cost"].ToString().Replace(".",System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator));
             // Weight and free-shipping threshold are narrowed to float, so they keep about seven
