@@ -59,8 +59,9 @@ namespace HurtowniaProvider
             Log.StatusMax(towary.Count);
             int licznik = 0;
             // The list of images already on the shop server is fetched once before the loop, so
-            // uploads later in the loop check against this snapshot.
-            if (Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami) || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami))
+            // uploads later in the loop check against this snapshot. A shop that does not import
+            // images itself always needs it.
+            if (Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami) || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami) || !Program.ProviderSklepowy.ImportZdjecPoStronieSklepu())
             {  
                 //pobranie plików z serwera via ftp
                 FTPzdjecia = new List<string>();
@@ -259,8 +260,7 @@ namespace HurtowniaProvider
                         continue;
                     }
 
-                    // The upload path relies on FTPzdjecia, which is only filled when one of the
-                    // options checked before the loop is set.
+                    // The upload path relies on FTPzdjecia, filled before the loop.
                     if (!Program.ProviderSklepowy.ImportZdjecPoStronieSklepu())
                     {
                         //klikając w pobierz zdjęcia masz wcześniej pobrać posiadane zdjęcia ze sklepu
@@ -317,8 +317,9 @@ namespace HurtowniaProvider
                 {
                     var filtr = _filtr.Split(new char[]{':'});
                     // A product matches only when an attribute has exactly this name and value.
-                    // Both are compared as written, including case and spaces.
-                    if (nowyTowar.PolaWlasne.Contains(new KeyValuePair<string,string>(filtr[0], filtr[1])))
+                    // Both are compared as written, including case and spaces. An entry with no
+                    // ':' matches nothing.
+                    if (filtr.Length > 1 && nowyTowar.PolaWlasne.Contains(new KeyValuePair<string,string>(filtr[0], filtr[1])))
                         czyWyfiltrowac = true;
                 }
                 // When filters are configured, only products that match at least one of them are
@@ -566,7 +567,7 @@ namespace HurtowniaProvider
 
                 if (String.IsNullOrEmpty(nowyTowar.NazwaGrupy) && Konfiguracja.NieWysylajTowarowBezKategoriiNaSklepie)
                 {
-                    if (idTowaru % 50 == 0) Log.StatusPerformStep(++licznik);
+                    Log.StatusPerformStep(++licznik);
                     continue;
                 }
                 lista.Add(nowyTowar);

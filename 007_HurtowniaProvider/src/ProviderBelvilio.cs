@@ -46,10 +46,9 @@ namespace HurtowniaProvider
             Log.StatusMax(produkty.Count);
             int progressBarCount = 0;
 
-            // The shop's photo list is fetched only when one of these settings is enabled.
-            // Otherwise FTPzdjecia stays as it was, possibly null, and the FTP check further down
-            // relies on it having been loaded.
-            if (Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !String.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami) || !String.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami))
+            // The shop's photo list is fetched when one of these settings is enabled, or when the
+            // shop does not import photos itself and the FTP check further down needs it.
+            if (Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !String.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami) || !String.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami) || !Program.ProviderSklepowy.ImportZdjecPoStronieSklepu())
             {
                 FTPzdjecia = new List<string>();
                 FTPzdjecia = Program.ProviderSklepowy.PobierzListeZdjec();

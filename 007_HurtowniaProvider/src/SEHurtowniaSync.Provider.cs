@@ -16,10 +16,10 @@ namespace HurtowniaProvider
             string ladres = Helpers.PoprawAdresLinka(Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, true);
 
             string result = Wywolania.PobierzXMLZeStrony(ladres + "towary.xml");
-            if ((Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami)) || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami))
+            if ((Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami)) || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami) || !Program.ProviderSklepowy.ImportZdjecPoStronieSklepu())
             {
-                // FTPzdjecia is only filled here, so the upload check further down depends on one
-                // of these photo or file settings being set.
+                // FTPzdjecia is only filled here: with one of these photo or file settings, or for
+                // a shop that does not import photos itself, whose upload check further down needs it.
                 FTPzdjecia = new List<string>();
                 FTPzdjecia = Program.ProviderSklepowy.PobierzListeZdjec();
             }
@@ -178,9 +178,7 @@ namespace HurtowniaProvider
 
                     if (string.IsNullOrEmpty(towar.NazwaGrupy) && Konfiguracja.NieWysylajTowarowBezKategoriiNaSklepie)
                     {
-                        // step stays -1 and -1 % 50 is -1, so this branch never advances the
-                        // progress bar. The continue runs whether or not the step call does.
-                        if (step % 50 == 0) Log.StatusPerformStep(++i); continue;
+                        Log.StatusPerformStep(++i); continue;
                     }
 
                     lista_towarow.Add(towar);
