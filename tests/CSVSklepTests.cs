@@ -14,7 +14,7 @@ namespace Tests
             return new List<Towar>
             {
                 new Towar { ID = 1, Symbol = "K1", NazwaTowaru = "Kubek", StanDostepnyTowaru = 4, CenaNetto = 10m, CenaBrutto = 12.3m, CenaPromocyjnaNetto = 8m, CenaPromocyjnaBrutto = 9.84m },
-                new Towar { ID = 2, Symbol = "T2", NazwaTowaru = "Talerz", StanDostepnyTowaru = 0, CenaNetto = 20m, CenaBrutto = 24.6m },
+                new Towar { ID = 2, Symbol = "T2", NazwaTowaru = "Talerz \"Biały\"", StanDostepnyTowaru = 0, CenaNetto = 20m, CenaBrutto = 24.6m },
             };
         }
 
@@ -34,7 +34,7 @@ namespace Tests
             string[] wiersze = Wiersze(plik);
             Assert.Equal("nazwa;kod;ilość;cena_detaliczna_brutto;cena_detaliczna_netto;cena_promocyjna_brutto;cena_promocyjna_netto", wiersze[0]);
             Assert.Equal("\"Kubek\";\"K1\";\"4\";\"12,30\";\"10,00\";\"9,84\";\"8,00\"", wiersze[1]);
-            Assert.Equal("\"Talerz\";\"T2\";\"0\";\"24,60\";\"20,00\";;", wiersze[2]);
+            Assert.Equal("\"Talerz \"\"Biały\"\"\";\"T2\";\"0\";\"24,60\";\"20,00\";;", wiersze[2]);
 
             Helpers.ZapiszTowaryMaly(Towary().Take(1).ToList(), profil + "towaryMaly.xml");
             Assert.Equal(2, Wiersze(sklep.ITranslacjaMalaPaczka()).Length);

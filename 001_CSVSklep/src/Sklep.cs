@@ -112,37 +112,44 @@ namespace CSVSklep
 			// Encoding.Default is the machine's ANSI code page, so Polish letters in the header
 			// and names depend on the Windows locale of the exporting machine.
 			StreamWriter sw = new StreamWriter(csv, System.Text.Encoding.Default);
+			// The writer is closed whatever a product throws.
 			// Column order here must match the order of the String.Format arguments below; the
 			// file uses semicolons as separators.
-			sw.WriteLine("nazwa;kod;ilość;cena_detaliczna_brutto;cena_detaliczna_netto;cena_promocyjna_brutto;cena_promocyjna_netto");
-            // Only produkt children of a root named produkty are read; a different root name makes
-            // Element() return null and the loop throws before any row is written.
-            foreach (XElement el in xml.Element("produkty").Elements("produkt"))
+			try
 			{
-                string netto = "";
-                // A missing cena2_netto element makes Element() return null, so .Value throws and
-                // the catch leaves the field empty; the same holds for cena2_brutto below.
-                try { netto = "\"" + el.Element("cena2_netto").Value + "\""; }
-				catch { netto = ""; }
-                string brutto = "";
-                try { brutto = "\"" + el.Element("cena2_brutto").Value + "\""; }
-				catch { brutto = ""; }
-				// The last two columns are written without surrounding quotes because netto and
-				// brutto already carry their own quotes, or are empty when the promotional price
-				// is absent, leaving an empty field.
-				sw.WriteLine(String.Format("\"{0}\";\"{1}\";\"{2}\";\"{3}\";\"{4}\";{5};{6}",
-				                           el.Element("nazwa").Value,
-				                           el.Element("indeks").Value,
-				                           el.Element("ilosc").Value,
-				                           el.Element("cena_brutto").Value,
-				                           el.Element("cena_netto").Value,
-				                           brutto,
-				                           netto));
+				sw.WriteLine("nazwa;kod;ilość;cena_detaliczna_brutto;cena_detaliczna_netto;cena_promocyjna_brutto;cena_promocyjna_netto");
+                // Only produkt children of a root named produkty are read; a different root name makes
+                // Element() return null and the loop throws before any row is written.
+                foreach (XElement el in xml.Element("produkty").Elements("produkt"))
+				{
+                    string netto = "";
+                    // A missing cena2_netto element makes Element() return null, so .Value throws and
+                    // the catch leaves the field empty; the same holds for cena2_brutto below.
+                    try { netto = "\"" + el.Element("cena2_netto").Value + "\""; }
+					catch { netto = ""; }
+                    string brutto = "";
+                    try { brutto = "\"" + el.Element("cena2_brutto").Value + "\""; }
+					catch { brutto = ""; }
+					// The last two columns are written without surrounding quotes because netto and
+					// brutto already carry their own quotes, or are empty when the promotional price
+					// is absent, leaving an empty field.
+					sw.WriteLine(String.Format("\"{0}\";\"{1}\";\"{2}\";\"{3}\";\"{4}\";{5};{6}",
+					                           el.Element("nazwa").Value.Replace("\"", "\"\""),
+					                           el.Element("indeks").Value.Replace("\"", "\"\""),
+					                           el.Element("ilosc").Value,
+					                           el.Element("cena_brutto").Value,
+					                           el.Element("cena_netto").Value,
+					                           brutto,
+					                           netto));
+				}
 			}
-			// Closing the writer also closes the FileStream, releasing the file before it is
-			// returned for upload.
-			sw.Flush();
-			sw.Close();
+			finally
+			{
+				// Closing the writer also closes the FileStream, releasing the file before it is
+				// returned for upload.
+				sw.Flush();
+				sw.Close();
+			}
 			xml = null;
 			Log.Tip("Plik zapisany.");
             return Konfiguracja.KatalogWybranegoProfilu + "towary.csv";
