@@ -25,6 +25,14 @@ namespace SynchronizatorECommerce2Ksiegowy
         }
 
         /// <summary>
+        /// Text for the inside of a CDATA section: a "]]>" in it is split across two sections.
+        /// </summary>
+        public static string TekstDoCDATA(string tekst)
+        {
+            return (tekst ?? "").Replace("]]>", "]]]]><![CDATA[>");
+        }
+
+        /// <summary>
         /// Deletes from the profile folder the packages (towary*.csv) of sends older than a week.
         /// </summary>
         public static void SkasujStarePliki()

@@ -60,7 +60,7 @@ namespace SynchronizatorECommerce2Ksiegowy
 
         private static string Cdata(string tekst)
         {
-            return "<![CDATA[" + (tekst ?? "").Replace("]]>", "]]]]><![CDATA[>") + "]]>";
+            return "<![CDATA[" + Helpers.TekstDoCDATA(tekst) + "]]>";
         }
     }
 }

@@ -676,21 +676,13 @@ namespace iStoreSklep
                 "\r\n\t\t\t\t<platnosc_nazwa>{15}</platnosc_nazwa>" +
                 "\r\n\t\t\t\t<uwagi><![CDATA[{16}]]></uwagi>" +
                 "\r\n                <typ_dokumentu><![CDATA[]]></typ_dokumentu>" +
-                "\r\n    </zamowienie>", order.Id, order.Brutto, order.Netto, "", SecurityElement.Escape(order.Client.Nip), Cdata(order.Client.ContactAddress.FirstName + " " + order.Client.ContactAddress.LastName),
-               Cdata(order.Client.ContactAddress.Street), Cdata(order.Client.ContactAddress.Postcode), Cdata(order.Client.ContactAddress.City), Cdata(order.Client.ContactAddress.CountrySymbol),
-               Cdata(order.Client.Email), products, "", deliveryPrice, Cdata(deliveryCompany), SecurityElement.Escape(paymentMethod), Cdata(order.Comments), "", Cdata(order.Client.Phone)
+                "\r\n    </zamowienie>", order.Id, order.Brutto, order.Netto, "", SecurityElement.Escape(order.Client.Nip), Helpers.TekstDoCDATA(order.Client.ContactAddress.FirstName + " " + order.Client.ContactAddress.LastName),
+               Helpers.TekstDoCDATA(order.Client.ContactAddress.Street), Helpers.TekstDoCDATA(order.Client.ContactAddress.Postcode), Helpers.TekstDoCDATA(order.Client.ContactAddress.City), Helpers.TekstDoCDATA(order.Client.ContactAddress.CountrySymbol),
+               Helpers.TekstDoCDATA(order.Client.Email), products, "", deliveryPrice, Helpers.TekstDoCDATA(deliveryCompany), SecurityElement.Escape(paymentMethod), Helpers.TekstDoCDATA(order.Comments), "", Helpers.TekstDoCDATA(order.Client.Phone)
                     );
             }
             result += "</zamowienia>";
             File.WriteAllText(Konfiguracja.KatalogWybranegoProfilu + "zamowienia.xml", result);
-        }
-
-        /// <summary>
-        /// The customer's text for a CDATA section: a "]]>" in it is split across two sections.
-        /// </summary>
-        private static string Cdata(string tekst)
-        {
-            return tekst == null ? null : tekst.Replace("]]>", "]]]]><![CDATA[>");
         }
 
         /// <summary>
