@@ -66,7 +66,7 @@ namespace SynchronizatorECommerce2Ksiegowy
             using (StreamWriter plik = new StreamWriter(nazwaPliku))
             {
                 plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<produkty>");
-                foreach (Towar a in towary)
+                foreach (Towar towar in towary)
                     plik.WriteLine(string.Format(@"    <produkt>
         <id>{0}</id>
         <indeks><![CDATA[{1}]]></indeks>
@@ -94,10 +94,10 @@ namespace SynchronizatorECommerce2Ksiegowy
         <zdjecia>{18}</zdjecia>
         <zdjeciaHttp>{21}</zdjeciaHttp>
         <provider>{22}</provider>
-    </produkt>", a.ID, a.Symbol, a.NazwaTowaru, a.NazwaGrupy, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.StawkaVAT.ToString("F2"),
-                        a.Opis, a.Masa != null ? a.Masa.ToString() : "", a.JednostkaMiary, a.Rodzina, a.ProducentNazwa ?? "", a.ProducentWWW ?? "", a.ProducentID != null ? a.ProducentID.ToString() : "",
-                        a.PolaWłasneXML(), a.PodstawowyKodKreskowy, a.ProducentID != null ? a.ProducentID.ToString() : "", a.ZdjeciaXML(), a.DodatkowyOpisXML(), CenaPromocyjnaXML(a),
-                        a.HttpZdjęcia != null ? a.ZdjeciaHttpXML() : "", a.Provider ?? Konfiguracja.Prowajder));
+    </produkt>", towar.ID, towar.Symbol, towar.NazwaTowaru, towar.NazwaGrupy, towar.StanDostepnyTowaru, towar.CenaNetto.ToString("F2"), towar.CenaBrutto.ToString("F2"), towar.StawkaVAT.ToString("F2"),
+                        towar.Opis, towar.Masa != null ? towar.Masa.ToString() : "", towar.JednostkaMiary, towar.Rodzina, towar.ProducentNazwa ?? "", towar.ProducentWWW ?? "", towar.ProducentID != null ? towar.ProducentID.ToString() : "",
+                        towar.PolaWłasneXML(), towar.PodstawowyKodKreskowy, towar.ProducentID != null ? towar.ProducentID.ToString() : "", towar.ZdjeciaXML(), towar.DodatkowyOpisXML(), CenaPromocyjnaXML(towar),
+                        towar.HttpZdjęcia != null ? towar.ZdjeciaHttpXML() : "", towar.Provider ?? Konfiguracja.Prowajder));
                 plik.WriteLine("</produkty>");
             }
         }
@@ -108,18 +108,18 @@ namespace SynchronizatorECommerce2Ksiegowy
             using (StreamWriter plik = new StreamWriter(nazwaPliku))
             {
                 plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<produkty>");
-                foreach (Towar a in towary)
+                foreach (Towar towar in towary)
                     plik.WriteLine(string.Format("\t<produkt>\n\t\t<id>{0}</id>\n\t\t<indeks><![CDATA[{1}]]></indeks>\n\t\t<ilosc>{2}</ilosc>\n\t\t<cena_netto>{3}</cena_netto>\n\t\t<cena_brutto>{4}</cena_brutto>\n\t\t{6}\n\t\t<nazwa><![CDATA[{5}]]></nazwa>\n\t<provider>{7}</provider>\n\t{8}</produkt>",
-                        a.ID, a.Symbol, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.NazwaTowaru, a.DodatkowyOpisXML(), a.Provider ?? Konfiguracja.Prowajder, CenaPromocyjnaXML(a)));
+                        towar.ID, towar.Symbol, towar.StanDostepnyTowaru, towar.CenaNetto.ToString("F2"), towar.CenaBrutto.ToString("F2"), towar.NazwaTowaru, towar.DodatkowyOpisXML(), towar.Provider ?? Konfiguracja.Prowajder, CenaPromocyjnaXML(towar)));
                 plik.WriteLine("</produkty>");
             }
         }
 
         /// <summary>The promotional prices, where the product has them.</summary>
-        private static string CenaPromocyjnaXML(Towar a)
+        private static string CenaPromocyjnaXML(Towar towar)
         {
-            if (a.CenaPromocyjnaBrutto <= 0) return "";
-            return string.Format("<cena2_netto>{0}</cena2_netto><cena2_brutto>{1}</cena2_brutto>", a.CenaPromocyjnaNetto.ToString("F2"), a.CenaPromocyjnaBrutto.ToString("F2"));
+            if (towar.CenaPromocyjnaBrutto <= 0) return "";
+            return string.Format("<cena2_netto>{0}</cena2_netto><cena2_brutto>{1}</cena2_brutto>", towar.CenaPromocyjnaNetto.ToString("F2"), towar.CenaPromocyjnaBrutto.ToString("F2"));
         }
 
         /// <summary>The products of the profile's full product file.</summary>
