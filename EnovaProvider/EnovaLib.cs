@@ -63,7 +63,7 @@ namespace EnovaProvider
         /// Program.EnovaContext is left alone, and the call does nothing when no login was ever
         /// made.
         /// </summary>
-        public static void KillProogram()
+        public static void KillProgram()
         {
             if (Program.EnovaContext != null)
                 return;

@@ -35,11 +35,11 @@ namespace EnovaProvider{
             EnovaLib.ImportZamowienia(o);
         }
         public void ZresetujProgram(){Konfiguracja.Prowajder = Nazwa();
-            EnovaLib.KillProogram();
+            EnovaLib.KillProgram();
         }
         public void Dispose()
         {
-            EnovaLib.KillProogram();
+            EnovaLib.KillProgram();
         }
         public IDictionary<string, string> FormyPlatnosci(){Konfiguracja.Prowajder = Nazwa();
             return EnovaLib.FormyPlatnosci();
@@ -52,7 +52,7 @@ namespace EnovaProvider{
             try{
                 Konfiguracja.Prowajder = Nazwa();
                 EnovaLib.PobierzNIPFirm();
-            }finally{EnovaLib.KillProogram();}
+            }finally{EnovaLib.KillProgram();}
         }
         public void TestujKonfiguracjeSystemKsiegowy()
         {
@@ -61,7 +61,7 @@ namespace EnovaProvider{
                 Konfiguracja.Prowajder = Nazwa();
                 EnovaLib.PobierzNIPFirm();
             }
-            finally { EnovaLib.KillProogram(); }
+            finally { EnovaLib.KillProgram(); }
         }
         /// <summary>
         /// Always throws, so callers must be ready to handle the exception.
