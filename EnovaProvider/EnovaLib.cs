@@ -435,10 +435,10 @@ namespace EnovaProvider
                         // The configured minimum stock is held back from the shop. For example, a
                         // stock of 5 with a minimum of 2 exports 3, and a stock of 1 exports 0
                         // because negative values are clamped.
-                        double stanowczy = ilosc.Value - Konfiguracja.StanMinimalny;
-                        if (stanowczy < 0)
-                            stanowczy = 0;
-                        stanStr = stanowczy.ToString();
+                        double stanDoEksportu = ilosc.Value - Konfiguracja.StanMinimalny;
+                        if (stanDoEksportu < 0)
+                            stanDoEksportu = 0;
+                        stanStr = stanDoEksportu.ToString();
 
 
                         // Placeholders 13, 19, 20 and 21 are always written empty. Producer 17
