@@ -71,7 +71,7 @@ namespace OptimaProvider
                     StringBuilder Builder = new StringBuilder();
                     // The database name is "CDN_" plus the company name with '-' replaced by '_'.
                     // For example, "Firma-1" becomes "CDN_Firma_1".
-                    Builder.AppendFormat("Data Source={0};Initial Catalog={1};", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, "CDN_" + Konfiguracja.NazwaPodmiotuSystemuKsiegowegoBazyDanych.ToString().Replace("-", "_"));
+                    Builder.AppendFormat("Data Source={0};Initial Catalog={1};", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, "CDN_" + Konfiguracja.NazwaPodmiotuSystemuKsiegowegoBazyDanych.Replace("-", "_"));
                     // An empty login selects Windows authentication, and then the password setting
                     // is not used.
                     if (string.IsNullOrEmpty(Konfiguracja.LoginDoBazyDanychSystemuKsiegowego))
@@ -365,7 +365,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
             {
                 // The trailing comma is trimmed first, so "Kolor,Rozmiar," yields two names and no
                 // empty entry.
-                string attrString = Konfiguracja.PolaWlasneRozszerzoneAtrybutyDoEksportu.ToString().TrimEnd(',');
+                string attrString = Konfiguracja.PolaWlasneRozszerzoneAtrybutyDoEksportu.TrimEnd(',');
                 odczytywaneAtrybuty = attrString.Split(',').ToList();
             }
 
