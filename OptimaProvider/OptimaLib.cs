@@ -416,13 +416,13 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                     rodzina = PobierzWartoscAtrybutu(item.ID, Konfiguracja.NazwaPolaRodzina);
                 }
 
-                var txt = item.CenaNetto;
+                var cenaNetto = item.CenaNetto;
                 // The two prices are swapped when net exceeds gross, so the file always carries
                 // net ≤ gross.
                 if (item.CenaNetto > item.CenaBrutto)
                 {
                     item.CenaNetto = item.CenaBrutto;
-                    item.CenaBrutto = txt;
+                    item.CenaBrutto = cenaNetto;
                 }
 
                 var zdjecia = "";
