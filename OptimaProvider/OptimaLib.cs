@@ -560,7 +560,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
             }
         }
 
-        private static string PobierzZdjeciaTowaru(int productCode, string kod_zdjecia)
+        private static string PobierzZdjeciaTowaru(int towar_id, string kod_zdjecia)
         {
             string returns = string.Empty;
             // The picture folder is the profile folder, then the provider name, then "_zdjecia\".
@@ -622,7 +622,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                 cmd = new SqlCommand(string.Format("select a.twa_twAid,t.Twr_NumerKat,t.Twr_Kod,glowne=1,dane=DAB_Wartosc " +
                     "from cdn.TwrAtrybuty a join cdn.DefAtrybuty da on a.TwA_DeAId=da.DeA_DeAId join cdn.Towary t on a.TwA_TwrId=t.Twr_TwrId join cdn.danebinarne db on db.DAB_DABID=a.TwA_DABID where da.DeA_Kod=@symbol and a.TwA_TwrId=@towar and a.twa_twAid>{0} order by a.twa_twAid", id), con);
                 cmd.Parameters.AddWithValue("@symbol", kod_zdjecia);
-                cmd.Parameters.AddWithValue("@towar", productCode);
+                cmd.Parameters.AddWithValue("@towar", towar_id);
 
                 czytnik = cmd.ExecuteReader();
 
