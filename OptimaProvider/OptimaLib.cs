@@ -299,9 +299,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
         {
             // Both key and value are the method name. ToDictionary throws if two active methods
             // share a name.
-            var b = DBContext.FormyPlatnoscis.Where(p => p.FPl_NieAktywny == 0).Select(p => new { p.FPl_FPlId, p.FPl_Nazwa }).ToDictionary(p => p.FPl_Nazwa, p => p.FPl_Nazwa);
-
-            return b;
+            return DBContext.FormyPlatnoscis.Where(p => p.FPl_NieAktywny == 0).Select(p => new { p.FPl_FPlId, p.FPl_Nazwa }).ToDictionary(p => p.FPl_Nazwa, p => p.FPl_Nazwa);
         }
 
         public static string GetSerialNumber()
@@ -322,7 +320,6 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
             Log.Tip("Tworzenie pliku:" + nazwaPliku, true);
             FileStream strumien = File.Create(nazwaPliku);
             StreamWriter plik = new StreamWriter(strumien);
-            var tmp = "";
 
             // StreamWriter writes UTF-8 by default, which matches the declared encoding.
             plik.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + "\n" + "<produkty>");
@@ -337,7 +334,7 @@ from cdn.Towary t  inner join cdn.twrCeny c on t.twr_twrId = c.twc_twrId and c.t
                            "\t<produkt>\n\t\t<id>{0}</id>\n\t\t<indeks><![CDATA[{1}]]></indeks>\n\t\t<ilosc>{2}</ilosc>\n\t\t<cena_netto>{3}</cena_netto>" +
                            "\n\t\t<cena_brutto>{4}</cena_brutto>\n\t\t{6}\n\t\t<nazwa><![CDATA[{5}]]></nazwa>" +
                            "\n\t<provider>{7}</provider>\n\t{8}" +
-                           "</produkt>", item.ID, itemIndex, item.Quantity, item.CenaNetto.ToString("F2"), item.CenaBrutto.ToString("F2"), item.Name, "", Konfiguracja.Prowajder, tmp));
+                           "</produkt>", item.ID, itemIndex, item.Quantity, item.CenaNetto.ToString("F2"), item.CenaBrutto.ToString("F2"), item.Name, "", Konfiguracja.Prowajder, ""));
                 Log.StatusPerformStep(++i, true);
             }
 
