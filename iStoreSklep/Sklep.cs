@@ -197,7 +197,7 @@ namespace iStoreSklep
                 {
                     // A positive local ID is mapped to the shop id through the identifier table.
                     // Only rows without an ID fall back to matching on symbol.
-                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator((int)produkt.ID, produkt.Provider);
+                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator(produkt.ID, produkt.Provider);
                     p = prods.FirstOrDefault(a => a.Id == idTowarSklep);
                 }
                 else
@@ -274,7 +274,7 @@ namespace iStoreSklep
                         // The mapping is stored only when there is a local ID. Rows matched by
                         // symbol keep being matched by symbol on later runs.
                         if (produkt.ID != null)
-                            TabelaIdentyfikatorowHelpers.DodajIdentyfikator((int)produkt.ID, idTowaru, produkt.Provider);
+                            TabelaIdentyfikatorowHelpers.DodajIdentyfikator(produkt.ID, idTowaru, produkt.Provider);
                         produkt.IDSklepu = idTowaru;
                         Log.Tip(String.Format("Towar o symbolu {0} został dodany poprawnie, ma ID {1}", produkt.Symbol, idTowaru.ToString()));
                         // Added products are kept so the family pass can find a newly created
@@ -420,7 +420,7 @@ namespace iStoreSklep
                     if (idTowar > 0)
                     {
                         if (produkt.ID != null)
-                            TabelaIdentyfikatorowHelpers.DodajIdentyfikator((int)produkt.ID, idTowar, produkt.Provider);
+                            TabelaIdentyfikatorowHelpers.DodajIdentyfikator(produkt.ID, idTowar, produkt.Provider);
                         produkt.IDSklepu = idTowar;
                         // The rename makes this row match the towarWzorzec lookup below, which
                         // compares NazwaTowaru with the family name.
@@ -465,7 +465,7 @@ namespace iStoreSklep
                 // downloaded again after the first pass. Rows not found on the shop get no photos.
                 if (produkt.ID != null && produkt.ID > 0)
                 {
-                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator((int)produkt.ID, produkt.Provider);
+                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator(produkt.ID, produkt.Provider);
                     p = prods.FirstOrDefault(a => a.Id == idTowarSklep);
                 }
                 else
@@ -550,7 +550,7 @@ namespace iStoreSklep
                 Product p = null;
                 if (produkt.ID != null && produkt.ID > 0)
                 {
-                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator((int)produkt.ID, produkt.Provider);
+                    var idTowarSklep = TabelaIdentyfikatorowHelpers.PobierzIdentyfikator(produkt.ID, produkt.Provider);
                     p = produkty.FirstOrDefault(a => a.Id == idTowarSklep);
                 }
                 else
