@@ -532,14 +532,14 @@ namespace iStoreSklep
             List<Language> languages = iStoreLib.getLanguages();
             List<ShopProductProperty> dp = iStoreLib.getAllProductProperties();
             string lang = iStoreHelper.PobierzSymbolDomyślnegoJęzyka(ref languages);
-            List<Towar> produktetXml = Helpers.ListaTowarowMałyXML();
-            iStoreHelper.SynchronizujCechy(ref produktetXml, ref languages);
+            List<Towar> produktyXml = Helpers.ListaTowarowMałyXML();
+            iStoreHelper.SynchronizujCechy(ref produktyXml, ref languages);
 
-            Log.StatusMax(produktetXml.Count);
+            Log.StatusMax(produktyXml.Count);
             Log.Tip("Aktualizowanie na sklepie towarów bez rodzin");
             int i = 0;
             Dictionary<string, int> wyslaneHandlowcem = new Dictionary<string, int>(1000);
-            foreach (Towar produkt in produktetXml)
+            foreach (Towar produkt in produktyXml)
             {
                 // Rows with a zero price and family rows are skipped, as in the full import.
                 if (produkt.CenaBrutto == 0 || !String.IsNullOrEmpty(produkt.Rodzina))
@@ -570,12 +570,12 @@ namespace iStoreSklep
             i = 0;
 
             //dodawanie lub uaktualnianie produktu, ktory jest rodziną innych produktów.
-            var produktyRodziny = produktetXml.Where(p => !String.IsNullOrEmpty(p.Rodzina)).GroupBy(p => new { p.Rodzina, p.CenaBrutto }).Select(prod => new { prod.Key.Rodzina, prod.Key.CenaBrutto }).ToList();
+            var produktyRodziny = produktyXml.Where(p => !String.IsNullOrEmpty(p.Rodzina)).GroupBy(p => new { p.Rodzina, p.CenaBrutto }).Select(prod => new { prod.Key.Rodzina, prod.Key.CenaBrutto }).ToList();
             Log.StatusReset();
             Log.StatusMax(produktyRodziny.Count);
             foreach (var produktrodziny in produktyRodziny)
             {
-                List<Towar> produktyrodzinyDode = produktetXml.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
+                List<Towar> produktyrodzinyDode = produktyXml.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
                 Product rodzinaNaSklepie = produkty.FirstOrDefault(a => a.Names.First().Name == produktrodziny.Rodzina && a.Brutto == (float)produktrodziny.CenaBrutto);
                 //save variants
                 if (rodzinaNaSklepie != null)
