@@ -357,7 +357,7 @@ namespace iStoreSklep
             Log.StatusMax(produktyRodziny.Count);
             foreach (var produktrodziny in produktyRodziny)
             {
-                List<Towar> produktyrodzinyDode = produkty.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
+                List<Towar> towaryRodziny = produkty.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
                 // A family already on the shop is recognised by its first name equal to the family
                 // name and by an exact float match on gross price. Names.First() throws for a
                 // product with no names.
@@ -367,7 +367,7 @@ namespace iStoreSklep
                     // A missing family is created from its first member's data. That member is
                     // then renamed to the family name so it can be found again as the pattern
                     // product.
-                    Towar produkt = produktyrodzinyDode.First();
+                    Towar produkt = towaryRodziny.First();
                     Log.Tip(String.Format("Towaru o symbolu {0} nie ma na sklepie.", produkt.Symbol));
 
                     Producer producer = dodaniProducenci.FirstOrDefault(a => a.Name == produkt.ProducentNazwa.ToLower());
@@ -444,7 +444,7 @@ namespace iStoreSklep
                 if (rodzinaNaSklepie != null)
                 {
                     //save variants
-                    int idProduktuWPrestashop = iStoreLib.saveVariant(rodzinaNaSklepie, produktyrodzinyDode, dp, lang);
+                    int idProduktuWPrestashop = iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, dp, lang);
                     if (idProduktuWPrestashop > 0)
                         Log.Tip(String.Format("Towar o symbolu {0} został zaktualizowany poprawnie", rodzinaNaSklepie.Symbol));
                 }
@@ -575,11 +575,11 @@ namespace iStoreSklep
             Log.StatusMax(produktyRodziny.Count);
             foreach (var produktrodziny in produktyRodziny)
             {
-                List<Towar> produktyrodzinyDode = produktyXml.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
+                List<Towar> towaryRodziny = produktyXml.Where(a => a.Rodzina == produktrodziny.Rodzina && a.CenaBrutto == produktrodziny.CenaBrutto).ToList();
                 Product rodzinaNaSklepie = produkty.FirstOrDefault(a => a.Names.First().Name == produktrodziny.Rodzina && a.Brutto == (float)produktrodziny.CenaBrutto);
                 //save variants
                 if (rodzinaNaSklepie != null)
-                    iStoreLib.saveVariant(rodzinaNaSklepie, produktyrodzinyDode, dp, lang);
+                    iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, dp, lang);
                 Log.StatusPerformStep(++i);
             }
         }
