@@ -220,8 +220,8 @@ namespace iStoreSklep
                         continue;
                     }
                     //Znajdujemy id stawki VAT na sklepie
-                    Tax taxId = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
-                    if (taxId == null)
+                    Tax tax = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
+                    if (tax == null)
                     {
                         Log.Error("Nie znaleziono stawki VAT dla towaru " + produkt.Symbol);
                         Log.StatusPerformStep(++i);
@@ -268,7 +268,7 @@ namespace iStoreSklep
                     List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
                     List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
                     // The first main category is always used. First() throws if the shop has none.
-                    int idTowaru = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, taxId, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
+                    int idTowaru = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
                     if (idTowaru > 0)
                     {
                         // The mapping is stored only when there is a local ID. Rows matched by
@@ -296,8 +296,8 @@ namespace iStoreSklep
                         continue;
                     }
                     //Znajdujemy id stawki VAT na sklepie
-                    Tax taxId = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
-                    if (taxId == null)
+                    Tax tax = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
+                    if (tax == null)
                     {
                         Log.Error("Nie znaleziono stawki VAT dla towaru " + produkt.Symbol);
                         Log.StatusPerformStep(++i);
@@ -336,7 +336,7 @@ namespace iStoreSklep
 
                     List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
                     List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
-                    iStoreLib.saveProduct(produkt, allcategoryId, producer, cur, null, taxId, jm, mainCategories.First(), p, ref languages, productPropertiesIDs, productPropertiesValueIDs);
+                    iStoreLib.saveProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), p, ref languages, productPropertiesIDs, productPropertiesValueIDs);
                 }
                 Log.StatusPerformStep(++i);
 
@@ -379,8 +379,8 @@ namespace iStoreSklep
                         continue;
                     }
                     //Znajdujemy id stawki VAT na sklepie
-                    Tax taxId = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
-                    if (taxId == null)
+                    Tax tax = taxs.FirstOrDefault(a => a.Rate == (float)produkt.StawkaVAT);
+                    if (tax == null)
                     {
                         Log.Error("Nie znaleziono stawki VAT dla towaru " + produkt.Symbol);
                         Log.StatusPerformStep(++i);
@@ -416,7 +416,7 @@ namespace iStoreSklep
 
                     List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
                     List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
-                    int idTowar = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, taxId, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
+                    int idTowar = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
                     if (idTowar > 0)
                     {
                         if (produkt.ID != null)
