@@ -173,7 +173,7 @@ namespace iStoreSklep
             Dictionary<string, int> dodaneKategorie = iStoreHelper.DodajBrakujaceKategorie(normalizedHandlerCategories, categories, produkty, ref languages);
             List<Producer> dodaniProducenci = iStoreHelper.DodajBrakujacychProducentow(producers, produkty);
             iStoreHelper.SynchronizujCechy(ref produkty, ref languages);
-            List<ShopProductProperty> dp = iStoreLib.getAllProductProperties();
+            List<ShopProductProperty> cechy = iStoreLib.getAllProductProperties();
             string lang = iStoreHelper.PobierzSymbolDomyślnegoJęzyka(ref languages);
             Log.StatusMax(produkty.Count);
             Log.Tip("Wysyłanie na sklep towarów bez rodzin");
@@ -265,8 +265,8 @@ namespace iStoreSklep
                     if (cur == null)
                         cur = currency.First();
 
-                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
-                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
+                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref cechy);
+                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref cechy, productPropertiesIDs);
                     // The first main category is always used. First() throws if the shop has none.
                     int idTowaru = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
                     if (idTowaru > 0)
@@ -334,8 +334,8 @@ namespace iStoreSklep
                             allcategoryId.Add(catId);
                     }
 
-                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
-                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
+                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref cechy);
+                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref cechy, productPropertiesIDs);
                     iStoreLib.saveProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), p, ref languages, productPropertiesIDs, productPropertiesValueIDs);
                 }
                 Log.StatusPerformStep(++i);
@@ -414,8 +414,8 @@ namespace iStoreSklep
                     if (cur == null)
                         cur = currency.First();
 
-                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref dp);
-                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref dp, productPropertiesIDs);
+                    List<int> productPropertiesIDs = iStoreHelper.ZnajdźCechyDlaProduktu(lang, produkt, ref cechy);
+                    List<int> productPropertiesValueIDs = iStoreHelper.ZnajdźWartościCechyDlaProduktu(lang, produkt, ref cechy, productPropertiesIDs);
                     int idTowar = iStoreLib.addProduct(produkt, allcategoryId, producer, cur, null, tax, jm, mainCategories.First(), ref languages, productPropertiesIDs, productPropertiesValueIDs);
                     if (idTowar > 0)
                     {
@@ -444,7 +444,7 @@ namespace iStoreSklep
                 if (rodzinaNaSklepie != null)
                 {
                     //save variants
-                    int idProduktuWPrestashop = iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, dp, lang);
+                    int idProduktuWPrestashop = iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, cechy, lang);
                     if (idProduktuWPrestashop > 0)
                         Log.Tip(String.Format("Towar o symbolu {0} został zaktualizowany poprawnie", rodzinaNaSklepie.Symbol));
                 }
@@ -530,7 +530,7 @@ namespace iStoreSklep
             Log.Tip("Uruchomienie importu małej paczki po stronie sklepu");
             List<Product> produkty = iStoreLib.getProducts();
             List<Language> languages = iStoreLib.getLanguages();
-            List<ShopProductProperty> dp = iStoreLib.getAllProductProperties();
+            List<ShopProductProperty> cechy = iStoreLib.getAllProductProperties();
             string lang = iStoreHelper.PobierzSymbolDomyślnegoJęzyka(ref languages);
             List<Towar> produktyXml = Helpers.ListaTowarowMałyXML();
             iStoreHelper.SynchronizujCechy(ref produktyXml, ref languages);
@@ -579,7 +579,7 @@ namespace iStoreSklep
                 Product rodzinaNaSklepie = produkty.FirstOrDefault(a => a.Names.First().Name == produktrodziny.Rodzina && a.Brutto == (float)produktrodziny.CenaBrutto);
                 //save variants
                 if (rodzinaNaSklepie != null)
-                    iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, dp, lang);
+                    iStoreLib.saveVariant(rodzinaNaSklepie, towaryRodziny, cechy, lang);
                 Log.StatusPerformStep(++i);
             }
         }
