@@ -178,7 +178,6 @@ namespace iStoreSklep
             Log.StatusMax(produkty.Count);
             Log.Tip("Wysyłanie na sklep towarów bez rodzin");
             int i = 0;
-            Dictionary<string, int> wyslaneHandlowcem = new Dictionary<string, int>(1000);
             List<Towar> dodaneProdukty = new List<Towar>(produkty.Count);
             foreach (Towar produkt in produkty)
             {
@@ -538,7 +537,6 @@ namespace iStoreSklep
             Log.StatusMax(produktyXml.Count);
             Log.Tip("Aktualizowanie na sklepie towarów bez rodzin");
             int i = 0;
-            Dictionary<string, int> wyslaneHandlowcem = new Dictionary<string, int>(1000);
             foreach (Towar produkt in produktyXml)
             {
                 // Rows with a zero price and family rows are skipped, as in the full import.
