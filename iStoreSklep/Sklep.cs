@@ -641,10 +641,9 @@ namespace iStoreSklep
                         "\r\n\t\t\t\t\t</produkt>", position.Product.Symbol, position.Name, position.Quantity, position.Netto, position.Brutto,
                 position.Netto * position.Quantity, position.Brutto * position.Quantity, databuilder);
                 }
-                float deliveryPriceDec = order.DeliveryPrice;
                 // This uses the current culture, so the decimal separator depends on the machine's
                 // regional settings.
-                string deliveryPrice = deliveryPriceDec.ToString();
+                string deliveryPrice = order.DeliveryPrice.ToString();
                 // A delivery or payment with no name in the chosen language is written empty.
                 string deliveryCompany = order.DeliveryCompany.Name.FirstOrDefault(a => a.Symbol == symbolJęzyka)?.Name;
                 string paymentMethod = order.PaymentServiceType.Names.FirstOrDefault(a => a.Symbol == symbolJęzyka)?.Name;
