@@ -496,7 +496,7 @@ namespace iStoreSklep
             // When the stripped long text already contains the short text, only the long text is
             // sent. Otherwise an encoded "<br/><br/>" and the plain description are appended. With
             // an empty short text, Contains("") is true, so nothing is appended.
-            var opisDlugi = string.IsNullOrEmpty(opisDługi) ? " " : opisDlugiString.Contains(opisKrótki) ? HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) : HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) + HttpUtility.HtmlEncode("<br/><br/>") + opis;
+            var opisHtml = string.IsNullOrEmpty(opisDługi) ? " " : opisDlugiString.Contains(opisKrótki) ? HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) : HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) + HttpUtility.HtmlEncode("<br/><br/>") + opis;
             var Description = new List<TranslationDescription>(języki.Count);
             var HtmlDescription = new List<TranslationDescription>(języki.Count);
             var NameList = new List<TranslationName>(języki.Count);
@@ -508,7 +508,7 @@ namespace iStoreSklep
             foreach (var j in języki)
             {
                 Description.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opis });
-                HtmlDescription.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opisDlugi });
+                HtmlDescription.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opisHtml });
                 NameList.Add(new TranslationName() { Symbol = j.Symbol, Name = towar.NazwaTowaru });
             }
             product.Description = Description.ToArray();
@@ -585,7 +585,7 @@ namespace iStoreSklep
             var opisDługi = HttpUtility.HtmlDecode(towar.Opis);
             var opis = string.IsNullOrEmpty(opisKrótki) ? string.IsNullOrEmpty(opisDługi) ? " " : HttpUtility.HtmlDecode(iStoreHelper.HtmlRemoval.StripTagsRegexCompiled(towar.Opis)) : opisKrótki;
             var opisDlugiString = HttpUtility.HtmlDecode(iStoreHelper.HtmlRemoval.StripTagsRegexCompiled(opisDługi));
-            var opisDlugi = string.IsNullOrEmpty(opisDługi) ? " " : opisDlugiString.Contains(opisKrótki) ? HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) : HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) + HttpUtility.HtmlEncode("<br/><br/>") + opis ;
+            var opisHtml = string.IsNullOrEmpty(opisDługi) ? " " : opisDlugiString.Contains(opisKrótki) ? HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) : HttpUtility.HtmlEncode(iStoreHelper.StripHTMLDługi(opisDługi)) + HttpUtility.HtmlEncode("<br/><br/>") + opis ;
             var Description = new List<TranslationDescription>(języki.Count);
             var HtmlDescription = new List<TranslationDescription>(języki.Count);
             var NameList = new List<TranslationName>(języki.Count);
@@ -595,7 +595,7 @@ namespace iStoreSklep
             foreach (var j in języki)
             {
                 Description.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opis });
-                HtmlDescription.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opisDlugi });
+                HtmlDescription.Add(new TranslationDescription() { Symbol = j.Symbol, Description = opisHtml });
                 NameList.Add(new TranslationName() { Symbol = j.Symbol, Name = towar.NazwaTowaru });
             }
             product.Description = Description.ToArray();
