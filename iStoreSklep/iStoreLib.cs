@@ -898,8 +898,7 @@ namespace iStoreSklep
                     {
                         // The new value has the same text under every language symbol, and no
                         // other fields are set on it.
-                        var newCita = DodajNowąCeche(języki, w);
-                        wartościCech.Add(newCita);
+                        wartościCech.Add(DodajNowąCeche(języki, w));
                     }
                     catch (Exception)
                     {
