@@ -898,7 +898,7 @@ namespace iStoreSklep
                     {
                         // The new value has the same text under every language symbol, and no
                         // other fields are set on it.
-                        wartościCech.Add(DodajNowąCeche(języki, w));
+                        wartościCech.Add(NowaWartośćCechy(języki, w));
                     }
                     catch (Exception)
                     {
@@ -910,7 +910,7 @@ namespace iStoreSklep
             {
                 foreach (String w in wartość)
                 {
-                    wartościCech.Add(DodajNowąCeche(języki, w));
+                    wartościCech.Add(NowaWartośćCechy(języki, w));
                 }
             }
             // An existing property keeps its own names, and only its value list is replaced. A new
@@ -944,7 +944,7 @@ namespace iStoreSklep
             }
         }
 
-        private static ShopProductPropertyValue DodajNowąCeche(List<Language> języki, string w)
+        private static ShopProductPropertyValue NowaWartośćCechy(List<Language> języki, string w)
         {
             var wartość = new ShopProductPropertyValue();
             var nazwy = new TranslationName[języki.Count];
