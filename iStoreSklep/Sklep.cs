@@ -701,8 +701,7 @@ namespace iStoreSklep
         /// <returns></returns>
         public List<Control> PobierzListeUstawien()
         {
-            TabKonfiguracja1 o = new TabKonfiguracja1();
-            return new List<Control>(1) { o };
+            return new List<Control>(1) { new TabKonfiguracja1() };
         }
 
         /// <summary>
