@@ -17,7 +17,7 @@ namespace HurtowniaProvider
         public void SaveFullXML(string nazwaPliku)
         {
             Log.Tip("Pobieranie pliku xml z towarami");
-            var plikToarmyXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}/sferahandler.ashx?login={1}", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
+            var plikTowaryXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}/sferahandler.ashx?login={1}", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
 
             Log.Tip("Pobieranie pliku xml z cenami towarów");
             var plikCenyXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}/sferahandler.ashx?login={1}&typ=1", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
@@ -31,7 +31,7 @@ namespace HurtowniaProvider
             Log.Tip("Pobieranie pliku xml z cenami detalicznymi towarów");
             var plikCenyDetalicznychXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}/sferahandler.ashx?login={1}&typ=4", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
 
-            XElement doc = XElement.Parse(plikToarmyXML);
+            XElement doc = XElement.Parse(plikTowaryXML);
             List<XElement> towary = doc.Descendants("produkt").ToList();
             var lista = new List<Towar>(towary.Count);
 
@@ -394,7 +394,7 @@ namespace HurtowniaProvider
             Log.Tip("Pobieranie pliku xml z towarami");
             // Here the server address is joined with no '/' in between, so it must already end
             // with one for this URL to be valid.
-            var plikToarmyXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}sferahandler.ashx?login={1}", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
+            var plikTowaryXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}sferahandler.ashx?login={1}", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
             
             Log.Tip("Pobieranie pliku xml z cenami towarów");
             var plikCenyXML = Wywolania.PobierzXMLZeStrony(string.Format("{0}sferahandler.ashx?login={1}&typ=1", Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, Konfiguracja.LoginDoBazyDanychSystemuKsiegowego));
@@ -411,7 +411,7 @@ namespace HurtowniaProvider
             Model.KategorieModel.OdczytajKategorie("hurtownia");
             Model.KategorieModel.OdczytajProducentów("hurtownia");
 
-            XElement doc = XElement.Parse(plikToarmyXML);
+            XElement doc = XElement.Parse(plikTowaryXML);
 
             Log.Tip("Parsowanie stanów");
             XElement stany = XElement.Parse(plikStanyXML.Replace("\"&", " \""));
