@@ -70,7 +70,7 @@ namespace HurtowniaProvider
             }
             // Counts the producers marked as not exported. Any non-zero count makes products with
             // no producer be skipped.
-            int iloscProducentowDoPropowania = Model.KategorieModel.ListaProducentów.Where(x => x.Value.NieEksportuj==true).ToList().Count;
+            int iloscProducentowDoPominiecia = Model.KategorieModel.ListaProducentów.Where(x => x.Value.NieEksportuj==true).ToList().Count;
             int iloscProducentow = 0;
 
             Log.Tip("Przetwarzanie towarów");
@@ -172,7 +172,7 @@ namespace HurtowniaProvider
                 nowyTowar.PodstawowyKodKreskowy = towarXML.Element("kod_kreskowy").Value;
 
                 //jeżeli nie wybrano żadnej kategorii i nie ma ani jednego producenta do wyświetlania lub produkt posiada któregoś z producentów do niewidzialnego
-                if ((string.IsNullOrEmpty(nowyTowar.ProducentNazwa) && iloscProducentowDoPropowania > 0)
+                if ((string.IsNullOrEmpty(nowyTowar.ProducentNazwa) && iloscProducentowDoPominiecia > 0)
                     || (Model.KategorieModel.ListaProducentów.ContainsKey(nowyTowar.ProducentNazwa) && Model.KategorieModel.ListaProducentów[nowyTowar.ProducentNazwa].NieEksportuj))
                 {
                     Log.StatusPerformStep(++licznik);

@@ -28,7 +28,7 @@ namespace HurtowniaProvider
             KategorieModel.OdczytajProducentów("hurtownia");
 
             int step = 0;
-            int nie_eksportuj = KategorieModel.ListaProducentów.Where(a => a.Value.NieEksportuj).ToList().Count;
+            int iloscProducentowDoPominiecia = KategorieModel.ListaProducentów.Where(a => a.Value.NieEksportuj).ToList().Count;
 
             List<Towar> listtowar = Helpers.ListaTowarowXML(result);
             var lista_towarow = new List<Towar>(listtowar.Count);
@@ -41,7 +41,7 @@ namespace HurtowniaProvider
                 towar.ProducentNazwa = HurtowniaHelpers.OczyscTekst(towar.ProducentNazwa);
                 // When at least one producer is marked NieEksportuj, products with no producer
                 // name are dropped as well; with no such producers they pass through.
-                if ((string.IsNullOrEmpty(towar.ProducentNazwa) && nie_eksportuj > 0) || (KategorieModel.ListaProducentów.ContainsKey(towar.ProducentNazwa) && KategorieModel.ListaProducentów[towar.ProducentNazwa].NieEksportuj)) continue;
+                if ((string.IsNullOrEmpty(towar.ProducentNazwa) && iloscProducentowDoPominiecia > 0) || (KategorieModel.ListaProducentów.ContainsKey(towar.ProducentNazwa) && KategorieModel.ListaProducentów[towar.ProducentNazwa].NieEksportuj)) continue;
                 towar.Provider = "Hurtownia";
                 var kategorie = towar.NazwaGrupy.Split(';');
 
