@@ -71,7 +71,7 @@ namespace HurtowniaProvider
             // Counts the producers marked as not exported. Any non-zero count makes products with
             // no producer be skipped.
             int iloscProducentowDoPominiecia = Model.KategorieModel.ListaProducentów.Where(x => x.Value.NieEksportuj==true).ToList().Count;
-            int iloscProducentow = 0;
+            int nieprzetworzoneTowary = 0;
 
             Log.Tip("Przetwarzanie towarów");
             foreach (XElement towarXML in towary)
@@ -231,7 +231,7 @@ namespace HurtowniaProvider
                 // With the option set, a product left with no usable category is not exported.
                 if (String.IsNullOrEmpty(nowyTowar.NazwaGrupy) && Konfiguracja.NieWysylajTowarowBezKategoriiNaSklepie)
                 {
-                    if (iloscProducentow % 50 == 0) Log.StatusPerformStep(++licznik);
+                    if (nieprzetworzoneTowary % 50 == 0) Log.StatusPerformStep(++licznik);
                     continue;
                 }
 
