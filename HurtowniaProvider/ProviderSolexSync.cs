@@ -13,9 +13,9 @@ namespace HurtowniaProvider
 
         public void SaveFullXML(string nazwaPliku)
         {
-            string ladres = Helpers.PoprawAdresLinka(Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, true);
+            string adres = Helpers.PoprawAdresLinka(Konfiguracja.SerwerBazyDdanychSystemuKsiegowego, true);
 
-            string result = Wywolania.PobierzXMLZeStrony(ladres + "towary.xml");
+            string result = Wywolania.PobierzXMLZeStrony(adres + "towary.xml");
             if ((Konfiguracja.EksportowanieZdjecZSystemuKsiegowegoNaSklep || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZeZdjeciami)) || !string.IsNullOrEmpty(Konfiguracja.SciezkaNaDyskuDoKataloguZPlikami) || !Program.ProviderSklepowy.ImportZdjecPoStronieSklepu())
             {
                 // FTPzdjecia is only filled here: with one of these photo or file settings, or for
@@ -87,10 +87,10 @@ namespace HurtowniaProvider
                     string plik = "";
                     try
                     {
-                        plik = Helpers.PobierzIZapiszPlikZSerwera(ladres + "zdjecia/" + zdjecie, dir);
+                        plik = Helpers.PobierzIZapiszPlikZSerwera(adres + "zdjecia/" + zdjecie, dir);
                         // HttpZdjęcia is keyed by the local file name, so a second photo that
                         // saves to the same name keeps the first URL.
-                        if (!towar.HttpZdjęcia.ContainsKey(plik)) towar.HttpZdjęcia.Add(plik, ladres + "zdjecia/" + zdjecie);
+                        if (!towar.HttpZdjęcia.ContainsKey(plik)) towar.HttpZdjęcia.Add(plik, adres + "zdjecia/" + zdjecie);
                     }
                     catch (System.Exception ex)
                     {
