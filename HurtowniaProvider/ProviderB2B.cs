@@ -344,7 +344,7 @@ namespace HurtowniaProvider
 
             Log.Tip("Zapisywanie towarów do pliku xml");
   
-            foreach (var a in lista)
+            foreach (var towar in lista)
             {
                 // Prices and VAT use ToString("F2"), which takes its decimal separator from the
                 // current culture. Placeholder {20} is always empty, and {14} and {17} both carry
@@ -376,9 +376,9 @@ namespace HurtowniaProvider
         <zdjecia>{18}</zdjecia>
         <zdjeciaHttp>{21}</zdjeciaHttp>
         <provider>{22}</provider>
-    </produkt>", a.ID, a.Symbol, a.NazwaTowaru, a.NazwaGrupy, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.StawkaVAT.ToString("F2"),
-                a.Opis, a.Masa != null ? a.Masa.ToString() : "", a.JednostkaMiary, a.Rodzina, a.ProducentNazwa ?? "", a.ProducentWWW ?? "", a.ProducentID != null ? a.ProducentID.ToString() : "",
-                a.PolaWłasneXML(), a.PodstawowyKodKreskowy,     a.ProducentID != null ? a.ProducentID.ToString() : "", a.ZdjeciaXML(), a.DodatkowyOpisXML(), "",a.HttpZdjęcia != null ? a.ZdjeciaHttpXML() : "", Konfiguracja.Prowajder));
+    </produkt>", towar.ID, towar.Symbol, towar.NazwaTowaru, towar.NazwaGrupy, towar.StanDostepnyTowaru, towar.CenaNetto.ToString("F2"), towar.CenaBrutto.ToString("F2"), towar.StawkaVAT.ToString("F2"),
+                towar.Opis, towar.Masa != null ? towar.Masa.ToString() : "", towar.JednostkaMiary, towar.Rodzina, towar.ProducentNazwa ?? "", towar.ProducentWWW ?? "", towar.ProducentID != null ? towar.ProducentID.ToString() : "",
+                towar.PolaWłasneXML(), towar.PodstawowyKodKreskowy,     towar.ProducentID != null ? towar.ProducentID.ToString() : "", towar.ZdjeciaXML(), towar.DodatkowyOpisXML(), "",towar.HttpZdjęcia != null ? towar.ZdjeciaHttpXML() : "", Konfiguracja.Prowajder));
                 Log.StatusPerformStep(++licznik2);
             }
 
@@ -586,11 +586,11 @@ namespace HurtowniaProvider
             int licznik2 = 0;
             // promo is never reassigned, so {8} always writes an empty string.
             string promo = "";
-            foreach (var a in lista)
+            foreach (var towar in lista)
             {
                 // The short export writes only id, symbol, stock, prices, the extra description,
                 // name and provider.
-                fout.WriteLine(string.Format("\t<produkt>\n\t\t<id>{0}</id>\n\t\t<indeks><![CDATA[{1}]]></indeks>\n\t\t<ilosc>{2}</ilosc>\n\t\t<cena_netto>{3}</cena_netto>\n\t\t<cena_brutto>{4}</cena_brutto>\n\t\t{6}\n\t\t<nazwa><![CDATA[{5}]]></nazwa>\n\t<provider>{7}</provider>\n\t{8}</produkt>", a.ID, a.Symbol, a.StanDostepnyTowaru, a.CenaNetto.ToString("F2"), a.CenaBrutto.ToString("F2"), a.NazwaTowaru, a.DodatkowyOpisXML(), Konfiguracja.Prowajder,promo));
+                fout.WriteLine(string.Format("\t<produkt>\n\t\t<id>{0}</id>\n\t\t<indeks><![CDATA[{1}]]></indeks>\n\t\t<ilosc>{2}</ilosc>\n\t\t<cena_netto>{3}</cena_netto>\n\t\t<cena_brutto>{4}</cena_brutto>\n\t\t{6}\n\t\t<nazwa><![CDATA[{5}]]></nazwa>\n\t<provider>{7}</provider>\n\t{8}</produkt>", towar.ID, towar.Symbol, towar.StanDostepnyTowaru, towar.CenaNetto.ToString("F2"), towar.CenaBrutto.ToString("F2"), towar.NazwaTowaru, towar.DodatkowyOpisXML(), Konfiguracja.Prowajder,promo));
                 Log.StatusPerformStep(++licznik2);
             }
 
