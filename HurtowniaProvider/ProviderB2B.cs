@@ -180,7 +180,6 @@ namespace HurtowniaProvider
                 }                
 
                 var kategorie = towarXML.Descendants("kategorie").First().Value.Split(';');
-                var szukajNajwyższejCeny = Konfiguracja.SzukajNajwyższejCenyPrzyWieluKategoriach;
                 nowyTowar.NazwaGrupy = "";
                 // Prices are recalculated once per mapped category. The previous result is passed
                 // as the last argument, so with several categories the final price comes from the
@@ -515,7 +514,6 @@ namespace HurtowniaProvider
 
                 //wyliczanie nowej ceny na podstawie grup do jakich należy towar
                 nowyTowar.NazwaGrupy = "";
-                var szukajNajwyższejCeny = Konfiguracja.SzukajNajwyższejCenyPrzyWieluKategoriach;
                 var kategorie = towarXML.Descendants("kategorie").First().Value.Split(';');
 
 
