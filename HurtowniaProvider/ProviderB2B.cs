@@ -304,7 +304,7 @@ namespace HurtowniaProvider
                     nowyTowar.PolaWlasne.Add(
                         new KeyValuePair<string, string>(
                             atrybut.Attribute("name").Value,
-                            HurtowniaHelpers.OczyscTekst(atrybut.Value.ToString())
+                            HurtowniaHelpers.OczyscTekst(atrybut.Value)
                         )
                     );
                 }
