@@ -27,9 +27,9 @@ namespace HurtowniaProvider
                 Konfiguracja.LoginDoBazyDanychSystemuKsiegowego,
                 Konfiguracja.HasloDoBazyDanychSystemuKsiegowego, 2);
             
-            XElement xmlXDocument = XElement.Parse(xmlString);
+            XElement xmlElement = XElement.Parse(xmlString);
 
-            List<XElement> produkty = xmlXDocument.Descendants("produkt").ToList();
+            List<XElement> produkty = xmlElement.Descendants("produkt").ToList();
 
             List<Towar> towary = new List<Towar>(produkty.Count);
 
@@ -384,8 +384,8 @@ namespace HurtowniaProvider
             KategorieModel.OdczytajKategorie("hurtownia");
             KategorieModel.OdczytajProducentów("hurtownia");
 
-            XElement xmlXDocument = XElement.Parse(xmlString);
-            List<XElement> produkty = xmlXDocument.Descendants("produkt").ToList();
+            XElement xmlElement = XElement.Parse(xmlString);
+            List<XElement> produkty = xmlElement.Descendants("produkt").ToList();
             
             List<Towar> towary = new List<Towar>(produkty.Count);
 
