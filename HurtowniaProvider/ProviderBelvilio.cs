@@ -101,35 +101,35 @@ namespace HurtowniaProvider
                     // KategorieModel.ListaKategorii exactly.
                     string kategoriaStripped = kategoria.TrimEnd('>').Trim();
                     char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // odwrócenie separatora
-                    string kategoriaReversed = "";
+                    string kategoriaNormalized = "";
                     foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // odwracanie listy kategorii
                     {
-                        kategoriaReversed = kategoriaReversed + ((!string.IsNullOrEmpty(kategoriaReversed)) ? (" " + separator + " ") : "") + s.Trim();
+                        kategoriaNormalized = kategoriaNormalized + ((!string.IsNullOrEmpty(kategoriaNormalized)) ? (" " + separator + " ") : "") + s.Trim();
                     }
 
                     // Pominięcie towaru jeżeli ma dostać kategorię z łączonej listy kategorii do przeliczenia, 
                     // a nie ma jej na tej liście
                     if (Konfiguracja.NieWysylajTowarowBezKategoriiNaSklepie
-                        && (KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed) &&
-                        (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu))
-                            || !KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed)))
+                        && (KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized) &&
+                        (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu))
+                            || !KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized)))
                     {
                         continue;
                     }
 
                     // Wyliczanie ceny i ostatecznej listy kategoria dla towaru
-                    if (KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed))
+                    if (KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized))
                     {
-                        towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) ? kategoriaReversed : KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) +
+                        towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu) ? kategoriaNormalized : KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu) +
                             ";";
                         // Both recalculations start from the feed price saved in
                         // cenaBrutto/cenaNetto, not from the running towar price. Each category is
                         // therefore priced independently, and only the highest or lowest result is
                         // kept.
                         decimal nowaCenaBrutto = KategorieModel.
-                            ObliczNowąCenę(kategoriaReversed, "", cenaBrutto, cenaBrutto, cenaBrutto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
+                            ObliczNowąCenę(kategoriaNormalized, "", cenaBrutto, cenaBrutto, cenaBrutto, KategorieModel.ListaKategorii[kategoriaNormalized].PrzeliczanieCen.PoziomCeny);
                         decimal nowaCenaNetto = KategorieModel.
-                            ObliczNowąCenę(kategoriaReversed, "", cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
+                            ObliczNowąCenę(kategoriaNormalized, "", cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaNormalized].PrzeliczanieCen.PoziomCeny);
                         // A recalculated price replaces the current one only when it is higher (or
                         // lower, depending on the setting). In lowest-price mode, a category that
                         // raises the price has no effect. For example, feed gross 100 with
@@ -151,7 +151,7 @@ namespace HurtowniaProvider
                         }
                     }
                     else
-                        towar.NazwaGrupy += kategoriaReversed + ";";
+                        towar.NazwaGrupy += kategoriaNormalized + ";";
                 }
                 // Usuwanie pustej ostatniej kategorii
                 towar.NazwaGrupy = towar.NazwaGrupy.Replace("\n", "").TrimEnd(';');
@@ -431,31 +431,31 @@ namespace HurtowniaProvider
                 {
                     string kategoriaStripped = kategoria.TrimEnd('>').Trim();
                     char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // odwrócenie separatora
-                    string kategoriaReversed = "";
+                    string kategoriaNormalized = "";
                     foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // odwracanie listy kategorii
                     {
-                        kategoriaReversed = kategoriaReversed + ((!string.IsNullOrEmpty(kategoriaReversed)) ? (" " + separator + " ") : "") + s.Trim();
+                        kategoriaNormalized = kategoriaNormalized + ((!string.IsNullOrEmpty(kategoriaNormalized)) ? (" " + separator + " ") : "") + s.Trim();
                     }
                     
                     // Pominięcie towaru jeżeli ma dostać kategorię z łączonej listy kategorii do przeliczenia, 
                     // a nie ma jej na tej liście
                     if(Konfiguracja.NieWysylajTowarowBezKategoriiNaSklepie
-                        && (KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed) &&
-                        (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu))
-                            || !KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed)))
+                        && (KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized) &&
+                        (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu))
+                            || !KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized)))
                     {
                         continue;
                     }
                     
                     // Wyliczanie ceny i ostatecznej listy kategoria dla towaru
-                    if (KategorieModel.ListaKategorii.ContainsKey(kategoriaReversed))
+                    if (KategorieModel.ListaKategorii.ContainsKey(kategoriaNormalized))
                     {
-                        towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) ? kategoriaReversed : KategorieModel.ListaKategorii[kategoriaReversed].KategoriaSklepu) +
+                        towar.NazwaGrupy += (string.IsNullOrEmpty(KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu) ? kategoriaNormalized : KategorieModel.ListaKategorii[kategoriaNormalized].KategoriaSklepu) +
                             ";";
                         decimal nowaCenaBrutto = KategorieModel.
-                            ObliczNowąCenę(kategoriaReversed, producent, cenaBrutto, cenaBrutto, cenaBrutto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
+                            ObliczNowąCenę(kategoriaNormalized, producent, cenaBrutto, cenaBrutto, cenaBrutto, KategorieModel.ListaKategorii[kategoriaNormalized].PrzeliczanieCen.PoziomCeny);
                         decimal nowaCenaNetto = KategorieModel.
-                            ObliczNowąCenę(kategoriaReversed, producent, cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaReversed].PrzeliczanieCen.PoziomCeny);
+                            ObliczNowąCenę(kategoriaNormalized, producent, cenaNetto, cenaNetto, cenaNetto, KategorieModel.ListaKategorii[kategoriaNormalized].PrzeliczanieCen.PoziomCeny);
                         
                         if (szukajNajwyższejCenyPrzyWieluKategoriach)
                         {
@@ -474,7 +474,7 @@ namespace HurtowniaProvider
                         }
                     }
                     else
-                        towar.NazwaGrupy += kategoriaReversed + ";";
+                        towar.NazwaGrupy += kategoriaNormalized + ";";
                 }
                 // Usuwanie pustej ostatniej kategorii
                 towar.NazwaGrupy = towar.NazwaGrupy.Replace("\n", "").TrimEnd(';');
