@@ -100,9 +100,9 @@ namespace HurtowniaProvider
                     // dropped, so "A//B/" becomes "A / B". The result must match the keys in
                     // KategorieModel.ListaKategorii exactly.
                     string kategoriaStripped = kategoria.TrimEnd('>').Trim();
-                    char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // odwrócenie separatora
+                    char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // separator części ścieżki: '/' albo '\'
                     string kategoriaNormalized = "";
-                    foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // odwracanie listy kategorii
+                    foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // części ścieżki kategorii
                     {
                         kategoriaNormalized = kategoriaNormalized + ((!string.IsNullOrEmpty(kategoriaNormalized)) ? (" " + separator + " ") : "") + s.Trim();
                     }
@@ -370,7 +370,7 @@ namespace HurtowniaProvider
         }
 
         /// <summary>
-        /// Metoda służąca do pobrania i zapisania całego pliku xml z towarami z hurtowni
+        /// Metoda służąca do pobrania i zapisania małego pliku xml z towarami z hurtowni
         /// </summary>
         /// <param name="nazwaPliku">nazwa pliku xml w którym są zapisani towary</param>
         public void SaveMiniXML(string nazwaPliku)
@@ -430,9 +430,9 @@ namespace HurtowniaProvider
                 foreach (string kategoria in linieKategorii)
                 {
                     string kategoriaStripped = kategoria.TrimEnd('>').Trim();
-                    char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // odwrócenie separatora
+                    char separator = kategoriaStripped.Contains("/") ? '/' : '\\'; // separator części ścieżki: '/' albo '\'
                     string kategoriaNormalized = "";
-                    foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // odwracanie listy kategorii
+                    foreach (string s in kategoriaStripped.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries)) // części ścieżki kategorii
                     {
                         kategoriaNormalized = kategoriaNormalized + ((!string.IsNullOrEmpty(kategoriaNormalized)) ? (" " + separator + " ") : "") + s.Trim();
                     }
@@ -504,8 +504,8 @@ namespace HurtowniaProvider
             int progres = 0;
             foreach (Towar towar in towary)
             {
-                // Only {0}–{7} appear in this template. The two trailing empty-string arguments
-                // are ignored by string.Format.
+                // {8} gets the first of the two trailing empty strings; string.Format ignores the
+                // second.
                 sw.WriteLine(string.Format(@"	<produkt>
 		<id>{0}</id>
 		<indeks><![CDATA[{1}]]></indeks>
