@@ -19,7 +19,7 @@ namespace OptimaProvider
 {
     public static class OptimaLib
     {
-        #region Valiables
+        #region Variables
 
         private static OptimaDbDataContext db = null;
         private static string optimaConnectionString = null;
@@ -120,7 +120,7 @@ namespace OptimaProvider
 
         #endregion
 
-        #region Methods_
+        #region Methods
 
         public static List<TwrGrupyView> GetGrupy()
         {
